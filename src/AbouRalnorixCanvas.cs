@@ -1,0 +1,60 @@
+using UnityEngine;
+
+public class AbouRalnorixCanvas : MonoBehaviour {
+    public UniWebView FeedbackView;
+    WebView FAQView;
+    // Use this for initialization
+    void Start()
+    {
+        // Reuses a UniWebView already on this object or adds one. The WebView wrapper is built
+        // around it only once.
+        FeedbackView = GetComponent<UniWebView>();
+        if (FeedbackView == null)
+        {
+            FeedbackView = gameObject.AddComponent<UniWebView>();
+        }
+
+        if (FAQView == null)
+        {
+            FAQView = new WebView(FeedbackView);
+            
+        }
+
+        // The back-to-about button shows only while a page is open.
+        UIManagerController.GetInstance.backToRalnorixPageBtn.SetActive(false);
+
+    }
+
+    /// <summary>
+    /// Opening a page swaps the back-to-scanning button for the back-to-about button and changes
+    /// the header. OnBackToAboutRalnorixPageClick undoes all three.
+    /// </summary>
+    public void OnHistoryVersionClick() {
+        UIManagerController.GetInstance.backToRalnorixPageBtn.SetActive(true);
+        UIManagerController.GetInstance.backToScanningPanelBtn.SetActive(false);
+        UIManagerController.GetInstance.aboutYoulindeTopText.text = "版本历史";
+        FAQView.OpenNewWebview(StringTable.VersionWebPage_url, true);
+
+    }
+
+    public void OnTeamClick() {
+        UIManagerController.GetInstance.backToRalnorixPageBtn.SetActive(true);
+        UIManagerController.GetInstance.backToScanningPanelBtn.SetActive(false);
+        UIManagerController.GetInstance.aboutYoulindeTopText.text = "团队介绍";
+        FAQView.OpenNewWebview(StringTable.TeamWebPage_url, true);
+    }
+
+    public void OnBackToAboutRalnorixPageClick() {
+        UIManagerController.GetInstance.backToRalnorixPageBtn.SetActive(false);
+        UIManagerController.GetInstance.backToScanningPanelBtn.SetActive(true);
+        UIManagerController.GetInstance.aboutYoulindeTopText.text = "关于由来";
+        // Closing the page must pair with the button swap above; otherwise the header and buttons
+        // no longer match what is shown.
+        FAQView.CloseWebView();
+    }
+
+    public void OnOpenScanningCanvasClick() {
+
+        UIManagerController.RedirectToTargetPage(UIManagerController.SCANNING_COMMAND);
+    }
+}

@@ -1,0 +1,98 @@
+using UnityEngine;
+using System.IO;
+using ZXing;
+using UnityEngine.UI;
+
+/// <summary>
+/// Renders a string as a 256x256 QR texture, then decodes that texture's own pixels back with
+/// ZXing.
+/// </summary>
+public class GenerateQRCode : MonoBehaviour {
+    private static GenerateQRCode instance;
+	public Texture2D _texture;
+    public string content;
+    Color32[] webCameraTextureData;
+    BarcodeReader barcodeRender;
+
+
+    RectTransform rec;
+
+	public static GenerateQRCode GetInstance
+    {
+        get
+        {
+            return instance;
+        }
+        set
+        {
+            instance = value;
+        }
+    }
+    /// <summary>
+    /// OnInit must run before OnGUI, which reads rec and _texture on every GUI event.
+    /// </summary>
+    public void OnInit(string content)
+    {
+        rec = transform as RectTransform;
+        _texture = new Texture2D(256, 256);
+        this.content = content;
+        barcodeRender = new BarcodeReader();
+        Gennereimages();
+        // Recognition reads webCameraTextureData, so it has to follow Gennereimages.
+        Recognition();
+    }
+
+	void Gennereimages()
+	{
+		///如果content不为空则返回Color32数组（数据流）数组渲染至Texture2D
+		switch (content)
+		{
+			// A null content leaves the texture blank and webCameraTextureData unset.
+			case null:
+				break;
+			default:
+                    Color32[] array = Encode(content, _texture.width, _texture.height);
+					_texture.SetPixels32(array);
+					_texture.Apply();
+                    webCameraTextureData = array;
+				break;
+		}
+	}
+
+	private static Color32[] Encode(string textForEncoding, int width, int height)
+	{
+		var writer = new BarcodeWriter()
+		{
+			Format = BarcodeFormat.QR_CODE,
+			Options = new ZXing.QrCode.QrCodeEncodingOptions
+			{
+				Height = height,
+				Width = width
+			}
+		};
+		// Write returns width*height pixels, matching the 256x256 texture passed to SetPixels32.
+		return writer.Write(textForEncoding);
+	}
+
+    void OnGUI()
+    {
+        // The sprite rect is taken from sizeDelta, so the RectTransform must not be larger than
+        // the 256x256 texture.
+        GetComponent<Image>().sprite = Sprite.Create(_texture, new Rect(0, 0, rec.sizeDelta.x, rec.sizeDelta.y), new Vector2(.5f, .5f));
+        // 1.9765625 is 506/256.
+        this.gameObject.transform.localScale = new Vector3(1.9765625f, 1.9765625f, 0);
+    }
+
+    public void Recognition()
+    {
+        // Decode reads the pixel array produced by Encode for this same texture.
+        Result result = barcodeRender.Decode(webCameraTextureData, _texture.width, _texture.height);
+        BarcodeFormat format = result.BarcodeFormat;
+        switch (format)
+        {
+            case BarcodeFormat.QR_CODE:
+            default:
+                break;
+        }
+    }
+}

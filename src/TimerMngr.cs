@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Singleton&lt;TimerMngr&gt;.Instance is the shared manager. Create returns a stopped timer, and
+/// nothing counts until Start is called on it.
+/// </summary>
+public class TimerMngr : Singleton<TimerMngr>
+{
+    public delegate void Callback();
+
+    private readonly LinkedList<Timer> timerList = new LinkedList<Timer>();
+
+    public TimerMngr()
+    {
+    }
+
+    public Timer Create(Callback func)
+    {
+        var timer = new Timer(func);
+        timerList.AddLast(timer);
+        return timer;
+    }
+
+    public Timer Create(Callback func, bool autoRelease)
+    {
+        var timer = new Timer(func, autoRelease);
+        timerList.AddLast(timer);
+        return timer;
+    }
+
+    public Timer Create(Callback func, int repeatTimes, bool autoRelease)
+    {
+        var timer = new Timer(func, repeatTimes, autoRelease);
+        timerList.AddLast(timer);
+        return timer;
+    }
+
+    public void Destroy(Timer timer)
+    {
+        timerList.Remove(timer);
+    }
+
+    public void FixedUpdate()
+    {
+        LinkedListNode<Timer> iter = timerList.First;
+        while (null != iter)
+        {
+            if (iter.Value.FixedUpdate())
+            {
+                LinkedListNode<Timer> temp = iter;
+                // Next is taken before Remove so the walk continues after removal. Timers created
+                // inside a callback are appended and can tick in the same pass.
+                iter = iter.Next;
+                timerList.Remove(temp);
+            }
+            else
+            {
+                iter = iter.Next;
+            }
+        }
+    }
+
+    public void Update()
+    {
+    }
+}

@@ -1,0 +1,69 @@
+using UnityEngine;
+using System.Collections;
+
+public class WebLinkManager : MonoBehaviour
+{
+    public UniWebView FeedbackView;
+
+    private WebView FAQView;
+
+    private string url;
+
+    void OnEnable()
+    {
+        FeedbackView = GetComponent<UniWebView>();
+		if (FeedbackView == null)
+			FeedbackView = gameObject.AddComponent<UniWebView>();
+         
+        if (FAQView == null)
+            FAQView = new WebView(FeedbackView);
+    }
+
+	IEnumerator CloseWeb() {
+        yield return new WaitForSeconds(1);
+        FAQView.CloseWebView();
+	}
+
+    public void OpenWebLink(string url) {
+        this.url = url;
+        FAQView.OpenNewWebview(url,false);
+        if("004"==StringTable.hadBeenInstancedTemID){
+            return ;
+        }else{
+             GameObject target=GameObject.FindGameObjectWithTag("ImageTarget");
+             if(target==null){
+                  return ;
+             }
+            Transform child0=target.transform.FindChild("video");
+               if(child0==null){
+                      return ;
+                  }
+               VideoPlaybackBehaviour m=child0.GetComponent<VideoPlaybackBehaviour>();
+                if (m!=null && m.CurrentState==VideoPlayerHelper.MediaState.PLAYING){
+                 m.VideoPlayer.Pause();
+            }
+         }
+    }
+
+     public void  OnBackToScanningCanvasClick () {
+         FAQView.CloseWebView ();
+         this.gameObject.SetActive(false);
+         if("004"==StringTable.hadBeenInstancedTemID){
+             UIManagerController.GetInstance.RestartToWebViewBack();
+        }else{
+             UIManagerController.GetInstance.restartRecoBtn.SetActive(true);
+             GameObject target=GameObject.FindGameObjectWithTag("ImageTarget");
+             if(target==null){
+                  return ;
+              }
+             Transform child0=target.transform.FindChild("video");
+               if(child0==null){
+                      return ;
+                  }
+             VideoPlaybackBehaviour m=child0.GetComponent<VideoPlaybackBehaviour>();
+               if(m!=null ){
+                  m.VideoPlayer.Play(false,m.VideoPlayer.GetCurrentPosition());
+            }
+         }
+     }
+}
