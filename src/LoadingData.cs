@@ -45,8 +45,8 @@ public class LoadingData : MonoBehaviour
         Instance = this;
         ShadowLight = Camera.main.transform.FindChild("ShadowLight").GetComponent<Light>();
         Everyplay.ReadyForRecording += EveryplayReadyForRecording;
-        // Recording starts once and is stopped by a timer after 2 s. TimerMngr needs FixedUpdate
-        // to tick.
+        // Recording starts once and is stopped by a timer after 2 s. TimerMngr ticks in
+        // PluginManager.FixedUpdate, kept across the scene load.
         Everyplay.StartRecording();
         Singleton<TimerMngr>.Instance.Create(() =>
             {
@@ -72,10 +72,6 @@ public class LoadingData : MonoBehaviour
         }
     }
 
-    void FixedUpdate()
-    {
-        Singleton<TimerMngr>.Instance.FixedUpdate();
-    }
     #region 公共方法
     /// <summary>
     /// 创建本地缓存文件
