@@ -10,7 +10,7 @@ namespace Start
     {
         public static int Main(string[] args)
         {
-            Console.OutputEncoding = System.Text.Encoding.UTF8;
+            Console.OutputEncoding = new System.Text.UTF8Encoding(false);
             string content = null, data = null, log = null;
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
@@ -22,7 +22,7 @@ namespace Start
                     default: Console.Error.WriteLine("usage: Start.exe [--content DIR] [--data DIR] [--log FILE] < commands"); return 2;
                 }
             }
-            StartHost.Setup(content ?? StartHost.DefaultContent(), data ?? Path.Combine(Path.GetTempPath(), "ralnorix-data"), log);
+            StartHost.Setup(content ?? StartHost.DefaultContent(), data ?? Path.Combine(Path.GetTempPath(), "ar-app-data"), log);
             var input = new StreamReader(Console.OpenStandardInput(), System.Text.Encoding.UTF8);
             for (string line = input.ReadLine(); line != null; line = input.ReadLine())
             {

@@ -40,7 +40,7 @@ namespace UnityEngine
         /// <summary>Sets the device folders, then loads scene 0.</summary>
         public static void Boot(string dataDir)
         {
-            Console.OutputEncoding = System.Text.Encoding.UTF8;
+            Console.OutputEncoding = new System.Text.UTF8Encoding(false);
             Application.persistentDataPath = Path.GetFullPath(dataDir);
             Application.temporaryCachePath = Path.Combine(Application.persistentDataPath, "cache");
             Application.dataPath = Path.Combine(Application.persistentDataPath, "app");
