@@ -36,7 +36,7 @@ namespace Start
             m.SendUiTips = Txt("SendUiTips", m.SendMessageUIObj);
             m.sentContend = Field("sentContend", m.SendMessageUIObj);
             m.ReSendBtn = Btn("ReSendBtn", m.SendMessageUIObj).GetComponent<Button>();
-            m.TimeCtrlText = m.ReSendBtn.GetComponentInChildren<Text>();
+            m.TimeCtrlText = m.ReSendBtn.GetComponentInChildren<Text>(true);
             m.ConfirmBtn = Btn("ConfirmBtn", m.SendMessageUIObj, null, "确定").GetComponent<Button>();
             m.SendUiCloseBtn = Btn("CloseBtn", m.SendMessageUIObj).GetComponent<Button>();
             m.SendUIBackBtn = Btn("BackBtn", m.SendMessageUIObj).GetComponent<Button>();
@@ -49,7 +49,7 @@ namespace Start
             m.QRScene = Ui("QRScene", m.QRcodeObj);
             m.QRSuccess = Ui("QRSuccess", m.QRcodeObj).Off();
             m.QRCloseBtn = Btn("CloseBtn", m.QRcodeObj, null, "截图").GetComponent<Button>();
-            m.QRCloseBtnText = m.QRCloseBtn.GetComponentInChildren<Text>();
+            m.QRCloseBtnText = m.QRCloseBtn.GetComponentInChildren<Text>(true);
 
             m.BanPanel = Img("BanPanel", panel).gameObject.Off();
             m.WebViewPanel = Ui("WebViewPanel", panel).Off();

@@ -162,8 +162,8 @@ namespace Start
             target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }
 
-        // The object at a path: an active one through GameObject.Find, else among the roots the start built
-        // (inactive ones too); a bare name is also searched for anywhere below those roots.
+        // The object at a path: an active one through GameObject.Find, else below the scene roots the start built,
+        // inactive ones too, the path's first name matching a root or any object under one.
         public static GameObject Find(string path)
         {
             GameObject go = GameObject.Find(path);
@@ -173,31 +173,13 @@ namespace Start
             }
             Roots.RemoveAll(r => r == null);
             string[] parts = path.Split(new[] { '/' }, 2);
-            foreach (GameObject root in Roots.Where(r => r.name == parts[0] && r.scene()))
+            var roots = Roots.Where(r => r.scene()).Select(r => r.transform).ToList();
+            foreach (Transform t in roots.Concat(roots.SelectMany(Descendants)).Where(t => t.name == parts[0]))
             {
-                Transform t = parts.Length > 1 ? root.transform.Find(parts[1]) : root.transform;
-                if (t != null)
+                Transform found = parts.Length > 1 ? t.Find(parts[1]) : t;
+                if (found != null)
                 {
-                    return t.gameObject;
-                }
-            }
-            foreach (GameObject root in Roots.Where(r => r.scene()))
-            {
-                Transform t = root.transform.Find(path);
-                if (t != null)
-                {
-                    return t.gameObject;
-                }
-            }
-            if (parts.Length == 1)
-            {
-                foreach (GameObject root in Roots.Where(r => r.scene()))
-                {
-                    Transform t = Descendants(root.transform).FirstOrDefault(d => d.name == path);
-                    if (t != null)
-                    {
-                        return t.gameObject;
-                    }
+                    return found.gameObject;
                 }
             }
             return null;

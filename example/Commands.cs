@@ -45,7 +45,7 @@ namespace Start
         {
             foreach (var c in Commands.Values.OrderBy(c => c.Info.Name))
             {
-                Log("  " + c.Info.Name + " " + c.Info.Usage);
+                Log("  " + c.Info.Name + (c.Info.Usage.StartsWith(":") ? "" : " ") + c.Info.Usage);
             }
         }
 
@@ -259,6 +259,10 @@ namespace Start
             {
                 sb.Append("\n  text ").Append(Short(t.transform)).Append(": ").Append(t.text);
             }
+            foreach (InputField f in UnityEngine.Object.FindObjectsOfType<InputField>().Where(f => f.text.Length > 0))
+            {
+                sb.Append("\n  input ").Append(Short(f.transform)).Append(": ").Append(f.text);
+            }
             foreach (UniWebView v in UniWebViewHost.Shown)
             {
                 sb.Append("\n  web page: ").Append(v.url);
@@ -308,7 +312,7 @@ namespace Start
                 case RectTransform rt: return s + " anchoredPosition " + rt.anchoredPosition + " sizeDelta " + rt.sizeDelta;
                 case Transform t: return s + " position " + t.localPosition + " euler " + t.localEulerAngles + " scale " + t.localScale;
                 case Text t: return s + ": " + t.text;
-                case Image i: return s + " sprite " + (i.sprite == null ? "none" : i.sprite.name) + (i.fillAmount < 1 ? " fill " + i.fillAmount : "");
+                case Image i: return s + " sprite " + (i.sprite == null ? "none" : i.sprite.name != "" ? i.sprite.name : "made of a " + i.sprite.texture.width + "x" + i.sprite.texture.height + " texture") + (i.fillAmount < 1 ? " fill " + i.fillAmount : "");
                 case InputField f: return s + ": " + f.text;
                 case Button btn: return s + (btn.interactable ? "" : " (not interactable)");
                 case Renderer r: return (r.enabled ? "" : " (disabled)") + (r.sharedMaterial != null && r.sharedMaterial.mainTexture != null ? " texture " + r.sharedMaterial.mainTexture.name : "");

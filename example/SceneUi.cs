@@ -107,11 +107,11 @@ namespace Start
             ui.flashOffSprite = Spr("flash_off");
             ui.flashBtn = Btn("flashBtn", m, ui.OnClickFlashBtn);
             ui.flashBtn.GetComponent<Image>().sprite = ui.flashOffSprite;
-            ui.CacheSizeText = Btn("ClearCacheBtn", m, ui.OnClearCacheClick).GetComponentInChildren<Text>();
-            ui.aboutBtnText = Btn("AboutBtn", m, ui.OnAboutRalnorixPageClick).GetComponentInChildren<Text>();
-            ui.guidePageBtnText = Btn("PrivacyBtn", m, ui.OnPrivateClick).GetComponentInChildren<Text>();
-            ui.newFuncBtnText = Btn("NewFuncBtn", m, ui.OnNewFunctionPageClick).GetComponentInChildren<Text>();
-            ui.faqBtnText = Btn("FAQBtn", m, ui.OnHelpPageClick).GetComponentInChildren<Text>();
+            ui.CacheSizeText = Btn("ClearCacheBtn", m, ui.OnClearCacheClick).GetComponentInChildren<Text>(true);
+            ui.aboutBtnText = Btn("AboutBtn", m, ui.OnAboutRalnorixPageClick).GetComponentInChildren<Text>(true);
+            ui.guidePageBtnText = Btn("PrivacyBtn", m, ui.OnPrivateClick).GetComponentInChildren<Text>(true);
+            ui.newFuncBtnText = Btn("NewFuncBtn", m, ui.OnNewFunctionPageClick).GetComponentInChildren<Text>(true);
+            ui.faqBtnText = Btn("FAQBtn", m, ui.OnHelpPageClick).GetComponentInChildren<Text>(true);
             Btn("WelcomeBtn", m, ui.OnWelcomePageClick, "欢迎页");
             ui.versionText = Txt("versionText", m);
             Btn("CloseBtn", m, ui.OnCloseMoreButton);
@@ -122,7 +122,7 @@ namespace Start
             FAQCanvasManager faq = ui.FAQPanel.AddComponent<FAQCanvasManager>();
             ui.faqTopPanel = Ui("faqTopPanel", ui.FAQPanel);
             ui.faqPanelText = Txt("faqPanelText", ui.faqTopPanel, "帮助与反馈");
-            ui.feedBackBtnText = Btn("FeedbackBtn", ui.faqTopPanel, faq.OnHelpToFeedBackClick, "反馈").GetComponentInChildren<Text>();
+            ui.feedBackBtnText = Btn("FeedbackBtn", ui.faqTopPanel, faq.OnHelpToFeedBackClick, "反馈").GetComponentInChildren<Text>(true);
             Btn("BackBtn", ui.faqTopPanel, faq.OnBackToCanvasClick);
             ui.feedBackWebPagePanel = Ui("feedBackWebPagePanel", ui.FAQPanel).Off();
             ui.sendText = Txt("sendText", ui.feedBackWebPagePanel, "意见反馈");
@@ -132,8 +132,8 @@ namespace Start
             GameObject about = ui.AboutRalnorixPanel;
             AbouRalnorixCanvas aboutManager = about.GetComponent<AbouRalnorixCanvas>();
             ui.aboutYoulindeTopText = Txt("TopText", about, "关于由来");
-            ui.historyBtnText = Btn("HistoryBtn", about, aboutManager.OnHistoryVersionClick, "版本历史").GetComponentInChildren<Text>();
-            ui.teamBtnText = Btn("TeamBtn", about, aboutManager.OnTeamClick, "团队介绍").GetComponentInChildren<Text>();
+            ui.historyBtnText = Btn("HistoryBtn", about, aboutManager.OnHistoryVersionClick, "版本历史").GetComponentInChildren<Text>(true);
+            ui.teamBtnText = Btn("TeamBtn", about, aboutManager.OnTeamClick, "团队介绍").GetComponentInChildren<Text>(true);
             ui.backToRalnorixPageBtn = Btn("backToRalnorixPageBtn", about, aboutManager.OnBackToAboutRalnorixPageClick);
             ui.backToScanningPanelBtn = Btn("backToScanningPanelBtn", about, aboutManager.OnOpenScanningCanvasClick);
 

@@ -45,7 +45,7 @@ namespace Start
             GameObject depthMask = Mesh("DepthMask", imageTarget).Off();
             depthMask.AddComponent<SetRenderQueue>();
 
-            GameObject local = Go("LocalTarget", (Transform)null, typeof(ImageTargetBehaviour), typeof(LocalTrackableEventHandler));
+            GameObject local = Go("LocalTarget", (Transform)null, typeof(TrackableBehaviour), typeof(LocalTrackableEventHandler));
             local.transform.localPosition = new Vector3(0, 0, 5f);
             Go("Light", local, typeof(Light)).GetComponent<Light>().enabled = false;
             GameObject ant = Mesh("ant", local, true);
@@ -54,6 +54,8 @@ namespace Start
             touch.motionSource = ant.AddComponent<AudioSource>();
             touch.fullSource = ant.AddComponent<AudioSource>();
             touch.motionSource.playOnAwake = touch.fullSource.playOnAwake = false;
+            touch.motionSource.clip = new AudioClip { name = "ant_motion_sound", length = 1f };
+            touch.fullSource.clip = new AudioClip { name = "ant_full_sound", length = 3f };
             touch.motionAnimationClip = Clip("ant_motion", 1.5f);
             ant.GetComponent<Renderer>().enabled = false;
             ant.GetComponent<Collider>().enabled = false;

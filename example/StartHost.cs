@@ -37,6 +37,7 @@ namespace Start
             DataDir = Path.GetFullPath(dataDir);
             LogPath = Path.GetFullPath(logPath ?? Path.Combine(DataDir, "backend.log"));
             Directory.CreateDirectory(DataDir);
+            GuideSeen(DataDir);
             Directory.CreateDirectory(Path.GetDirectoryName(LogPath));
             logStart = File.Exists(LogPath) ? new FileInfo(LogPath).Length : 0;
             Backend?.Stop();

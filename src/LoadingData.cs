@@ -193,10 +193,10 @@ public class LoadingData : MonoBehaviour
     void DeleteCache()
     {
         string SensorIDPath = Application.persistentDataPath + "/FileCache/" + sensorID;
-        // File.Exists is false for a directory, so this path is checked as a file.
-        if (System.IO.File.Exists(SensorIDPath))
+        // The sensor's cache is a folder, removed with everything in it.
+        if (System.IO.Directory.Exists(SensorIDPath))
         {
-            System.IO.File.Delete(SensorIDPath);
+            System.IO.Directory.Delete(SensorIDPath, true);
         }
         else
         {
@@ -1438,6 +1438,17 @@ public class LoadingData : MonoBehaviour
         // Prefers the cached gif file and falls back to the server URL.
         url = File.Exists(GifPictureFilePath()) ? GifPictureFilePath() : StringTable.AssetBundleURL;
         yield return StartCoroutine(m_uniGifImage.SetGifFromUrlCoroutine(url, true));//缓存到本地了
+        // Loaded: the placement that waited for it runs, off-card (GifToca) when the picture was
+        // lost meanwhile, else on the picture (GifToReset, not yet registered on a first load).
+        GameObject gif = UIManagerController.GetInstance.GifRawImage;
+        if (!StringTable.isGifTuoka)
+        {
+            EventManager<GameObject>.AddEvent(EventType.GifToReset, GetComponent<ModelTempBehaviour>().GifRecognitionBack);
+        }
+        EventManager<GameObject>.TriggerEvent(EventType.GifToca, gif);
+        EventManager<GameObject>.RemoveEvent(EventType.GifToca);
+        EventManager<GameObject>.TriggerEvent(EventType.GifToReset, gif);
+        EventManager<GameObject>.RemoveEvent(EventType.GifToReset);
     }
 
     #endregion

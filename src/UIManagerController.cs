@@ -258,15 +258,18 @@ public class UIManagerController : MonoBehaviour,IUIRedirectHandler {
     }
     private void OpenFirstPage()
     {
-        // The version file is read and a version string is built, but neither value affects which
-        // panel opens. The scanning panel always opens and the new guide is always hidden.
+        // The scanning panel always opens. The new guide opens over it, with isGuide set, when the
+        // version file is missing or holds another version; the file is then written.
         string filePath = Application.persistentDataPath + "/ralnorix.txt";
         Debug.Log("fiel has found:文件夹存在");
         Debug.Log(Application.persistentDataPath);
         string persistentVersion = File.Exists(filePath) ? File.ReadAllText(filePath) : null;
         var currentVersion = "Application version is " + Application.version;
         ScanningPanel.SetActive(true);
-        GuideNewPanel.SetActive(false);
+        StringTable.isGuide = persistentVersion != currentVersion;
+        GuideNewPanel.SetActive(StringTable.isGuide);
+        if (StringTable.isGuide)
+            CreatVersionFile(filePath);
     }//检查pesistentPath中是够存在ralnorix.txt文件
     /**
     * used to create version file
@@ -836,10 +839,10 @@ public class UIManagerController : MonoBehaviour,IUIRedirectHandler {
         EventManager<bool>.TriggerEvent(EventType.Zhifaguang, true);
     }
     public void DestroyGameObject() {
-        // Unity returns an empty array, not null, when nothing has the tag. So a scan time is
-        // recorded on every call, even when no target exists.
+        // Unity returns an empty array, not null, when nothing has the tag, so a scan time is
+        // recorded only when a target exists.
         GameObject[] allChild = GameObject.FindGameObjectsWithTag("ImageTarget");
-        if (allChild != null) {
+        if (allChild.Length > 0) {
             foreach (GameObject go in allChild) {
                 Destroy(go);
             }

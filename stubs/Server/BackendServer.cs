@@ -109,9 +109,8 @@ namespace Server
 
         static readonly Dictionary<string, string> Types = new Dictionary<string, string>
         {
-            { ".html", "text/html; charset=utf-8" }, { ".htm", "text/html; charset=utf-8" }, { ".json", "application/json; charset=utf-8" },
-            { ".txt", "text/plain; charset=utf-8" }, { ".png", "image/png" }, { ".jpg", "image/jpeg" }, { ".jpeg", "image/jpeg" },
-            { ".gif", "image/gif" }, { ".mp4", "video/mp4" },
+            { ".html", "text/html; charset=utf-8" }, { ".json", "application/json; charset=utf-8" }, { ".txt", "text/plain; charset=utf-8" },
+            { ".png", "image/png" }, { ".jpg", "image/jpeg" }, { ".gif", "image/gif" }, { ".mp4", "video/mp4" },
         };
 
         void Log(string method, string url, List<KeyValuePair<string, string>> headers, byte[] body, string contentType)
@@ -123,30 +122,31 @@ namespace Server
             if (body.Length > 0)
                 sb.Append(DescribeBody(body, contentType)).Append('\n');
             lock (logLock)
-                File.AppendAllText(log, sb.ToString(), Encoding.UTF8);
+                File.AppendAllText(log, sb.ToString(), new UTF8Encoding(false));
         }
 
-        // Text bodies as they are; multipart bodies part by part, binary parts summarized by size.
-        static string DescribeBody(byte[] body, string contentType)
+        // Text bodies as they are (form fields also decoded); multipart bodies part by part, binary parts summarized by size.
+        static string DescribeBody(byte[] body, string type)
         {
-            int b = (contentType ?? "").IndexOf("boundary=", StringComparison.OrdinalIgnoreCase);
+            type = type ?? "";
+            string Text(byte[] d) => IsText(d) ? Encoding.UTF8.GetString(d) : "<binary " + d.Length + " bytes>";
+            string Un(string x) => Uri.UnescapeDataString(x.Replace('+', ' '));
+            int b = type.IndexOf("boundary=", StringComparison.OrdinalIgnoreCase);
             if (b < 0)
-                return IsText(body) ? Encoding.UTF8.GetString(body) : "<binary " + body.Length + " bytes>";
-            string boundary = "--" + contentType.Substring(b + 9).Trim('"', ' ');
-            string raw = Encoding.GetEncoding("ISO-8859-1").GetString(body);
+                return "  " + Text(body) + (type.Contains("urlencoded") && IsText(body) ? string.Concat(Encoding.UTF8.GetString(body).Split('&')
+                    .Select(f => "\n  [field] " + Un(f.Split('=')[0]) + " = " + Un(f.Substring(f.IndexOf('=') + 1)))) : "");
             var sb = new StringBuilder();
-            foreach (string part in raw.Split(new[] { boundary }, StringSplitOptions.None))
+            foreach (string part in Latin1.GetString(body).Split(new[] { "--" + type.Substring(b + 9).Trim('"', ' ') }, StringSplitOptions.None))
             {
                 int split = part.IndexOf("\r\n\r\n", StringComparison.Ordinal);
-                if (split < 0)
-                    continue;
-                string head = part.Substring(0, split).Trim().Replace("\r\n", "; ");
-                byte[] bytes = Encoding.GetEncoding("ISO-8859-1").GetBytes(part.Substring(split + 4, Math.Max(0, part.Length - split - 6)));
-                string text = IsText(bytes) ? Encoding.UTF8.GetString(bytes) : "<binary " + bytes.Length + " bytes>";
-                sb.Append("  [part] ").Append(head).Append(" = ").Append(text).Append('\n');
+                if (split >= 0)
+                    sb.Append("  [part] ").Append(part.Substring(0, split).Trim().Replace("\r\n", "; ")).Append(" = ")
+                        .Append(Text(Latin1.GetBytes(part.Substring(split + 4, Math.Max(0, part.Length - split - 6))))).Append('\n');
             }
             return sb.ToString().TrimEnd('\n');
         }
+
+        static readonly Encoding Latin1 = Encoding.GetEncoding("ISO-8859-1");
 
         static bool IsText(byte[] data)
         {
