@@ -145,6 +145,7 @@ public class GuideTests
         Assert.Equal(ys[1] - 1000.5f + 1334f, ys[2], 1); // then from 667 again
         Assert.Contains("playing: Take 001, sound ant_full_sound", app.After("localsee"));
         Assert.Contains("playing: Motion, sound ant_motion_sound\n", app.After("tap LocalTarget/ant"));
+        Assert.Contains("[Vuforia] focus mode FOCUS_MODE_CONTINUOUSAUTO", app.After("tap LocalTarget/ant")); // a new touch refocuses
         Assert.Contains("playing: Take 001, sound ant_full_sound", app.After("wait 1.6"));
         Assert.Contains("text TipsQuitText: 再按一次退出程序", app.After("state"));
         Assert.Contains("TipsQuitText inactive", app.After("show TipsQuitText"));

@@ -14,8 +14,7 @@ namespace Vuforia
 
         public bool SetFocusMode(FocusMode mode)
         {
-            if (mode != CurrentFocusMode)
-                Debug.Log("[Vuforia] focus mode " + mode);
+            Debug.Log("[Vuforia] focus mode " + mode);
             CurrentFocusMode = mode;
             return true;
         }
