@@ -1,0 +1,45 @@
+using System;
+using System.Linq;
+using Xunit;
+
+// Issue 9's small parts on tests/data/content: the GIF link panel and SetRenderQueue.
+public class SmallPartsTests
+{
+    static App Run(string commands)
+    {
+        return App.Run("content", "permission success\nframes 30\n" + commands);
+    }
+
+    // The output of the n-th run of a command, up to the next command.
+    static string Step(App a, string command, int n = 0)
+    {
+        return a.Output.Split(new[] { "\n> " }, StringSplitOptions.None).Where(s => s.StartsWith(command + "\n")).ElementAt(n);
+    }
+
+    // The app shows gifLinkBtn only when a share page is cancelled, and no capture button shows for a GIF,
+    // so the panel is opened through its opener's method, as gifLinkBtn's onClick would.
+    [Fact]
+    public void GifLinkPanelOpensShowsItsMaskLateAndItsButtonOpensItsLink()
+    {
+        App a = Run("see {\"sensorId\":\"g5\"}\nwait 2\npress GifButtonPanel OnLinkBtnClick\nwait 0.44\nshow MaskBtn\nwait 0.06\nshow MaskBtn\n"
+            + "press GifButtonPanel/Btn0\nstate\npress webLinkPanel/BackBtn\npress MaskBtn\nwait 0.44\nshow GifButtonPanel\nwait 0.06\nshow GifButtonPanel");
+        Assert.Contains("MaskBtn inactive", Step(a, "show MaskBtn"));
+        Assert.Contains("MaskBtn active", Step(a, "show MaskBtn", 1));
+        Assert.Contains("web page: http://l.example/g0", Step(a, "state"));
+        Assert.Contains("operateType=LINK&channel=&linkAddr=http%3A%2F%2Fl.example%2Fg0", a.Backend);
+        // The panel stays up while "moveBack" plays, then goes at 0.5 s.
+        string closing = Step(a, "show GifButtonPanel");
+        Assert.Contains("GifButtonPanel active\n  RectTransform anchoredPosition (0.0, -400.0)", closing);
+        Assert.Contains("child MaskBtn (inactive)", closing);
+        Assert.Contains("GifButtonPanel inactive", Step(a, "show GifButtonPanel", 1));
+    }
+
+    // The scene's DepthMask carries SetRenderQueue; it wakes, and sets its queue, when the ant model shows it.
+    [Fact]
+    public void DepthMaskTakesItsRenderQueueWhenTheAntModelWakesIt()
+    {
+        App a = Run("get DepthMask MeshRenderer.sharedMaterial.renderQueue\nsee {\"sensorId\":\"ant\"}\nwait 2\nget DepthMask MeshRenderer.material.renderQueue");
+        Assert.Contains("sharedMaterial.renderQueue = 2000\n", a.Output);
+        Assert.Contains("material.renderQueue = 3000\n", a.Output);
+    }
+}
