@@ -7,12 +7,11 @@ using Xunit;
 // Jobs 13, 14 and 19: photo and video capture with sharing, and the usage statistics, on model content.
 public class CaptureTests
 {
-    // A device that has run this version before (no guide), with the agreement accepted and model content "cap-a" seen.
+    // A fresh device folder; the start writes the version file, so the new-user guide stays closed.
     static string Device()
     {
         string data = App.NewData();
         Directory.CreateDirectory(data);
-        File.WriteAllText(Path.Combine(data, "ralnorix.txt"), "Application version is " + UnityEngine.Application.version);
         return data;
     }
 

@@ -7,12 +7,11 @@ using Xunit;
 // Scanning and the content of a cloud target (jobs 6 to 10 and 18), on tests/data/content.
 public class ContentTests
 {
-    // A device that has launched before (version file written), so the new-user guide stays closed.
+    // A fresh device folder; the start writes the version file, so the new-user guide stays closed.
     static string Device()
     {
         string d = App.NewData();
         Directory.CreateDirectory(d);
-        File.WriteAllText(Path.Combine(d, "ralnorix.txt"), "Application version is " + UnityEngine.Application.version);
         return d;
     }
 
