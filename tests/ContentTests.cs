@@ -20,12 +20,6 @@ public class ContentTests
         return App.Run("content", "permission success\nframes 30\nwait 2\n" + commands, data ?? Device());
     }
 
-    // The output of the n-th run of a command, up to the next command.
-    static string Step(App a, string command, int n = 0)
-    {
-        return a.Output.Split(new[] { "\n> " }, StringSplitOptions.None).Where(s => s.StartsWith(command + "\n")).ElementAt(n);
-    }
-
     static int Count(string text, string part)
     {
         return Regex.Matches(text, Regex.Escape(part)).Count;
@@ -36,24 +30,24 @@ public class ContentTests
     {
         App a = Run("show scaningStrip\nwait 15\nstate\nwait 5\nstate\nsee {\"sensorId\":\"v1\"}\nwait 2\nshow scaningStrip\n"
             + "press restartRecoBtn\nshow scaningStrip\nshow ImageTarget\nsee {\"sensorId\":\"v1\"}");
-        Assert.Contains("scaningStrip active", Step(a, "show scaningStrip"));
-        Assert.DoesNotContain("扫描不出来", Step(a, "state"));
-        Assert.Contains("TipText: 扫描不出来？清除下缓存试试吧", Step(a, "state", 1));
-        Assert.Contains("scaningStrip inactive", Step(a, "show scaningStrip", 1));
-        string restart = Step(a, "press restartRecoBtn");
+        Assert.Contains("scaningStrip active", a.Step("show scaningStrip"));
+        Assert.DoesNotContain("扫描不出来", a.Step("state"));
+        Assert.Contains("TipText: 扫描不出来？清除下缓存试试吧", a.Step("state", 1));
+        Assert.Contains("scaningStrip inactive", a.Step("show scaningStrip", 1));
+        string restart = a.Step("press restartRecoBtn");
         Assert.Contains("cloud recognition scanning", restart);
         Assert.Contains("[VideoPlayer] stop", restart);
-        Assert.Contains("scaningStrip active", Step(a, "show scaningStrip", 2));
-        Assert.DoesNotContain("videoModel", Step(a, "show ImageTarget"));
-        Assert.Contains("new search result", Step(a, "see {\"sensorId\":\"v1\"}", 1));
+        Assert.Contains("scaningStrip active", a.Step("show scaningStrip", 2));
+        Assert.DoesNotContain("videoModel", a.Step("show ImageTarget"));
+        Assert.Contains("new search result", a.Step("see {\"sensorId\":\"v1\"}", 1));
     }
 
     [Fact]
     public void ClearingCountsAScanOnlyWhenThereWasContent()
     {
         App a = Run("press moreFuncBtn\npress MoreFuncPanel/CloseBtn\nsee {\"sensorId\":\"v1\"}\nwait 2\npress restartRecoBtn");
-        Assert.DoesNotContain("add Scan Times", Step(a, "press moreFuncBtn"));
-        Assert.Contains("add Scan Timesp1", Step(a, "press restartRecoBtn"));
+        Assert.DoesNotContain("add Scan Times", a.Step("press moreFuncBtn"));
+        Assert.Contains("add Scan Timesp1", a.Step("press restartRecoBtn"));
     }
 
     [Fact]
@@ -64,13 +58,13 @@ public class ContentTests
         Assert.Contains("[VideoPlayer] play " + a.Data + "/FileCache/v1/v1_Video.mp4", a.Output);
         Assert.True(File.Exists(Path.Combine(a.Data, "FileCache/v1/v1_Video.mp4")));
         Assert.Contains("operateType=SCAN", a.Backend);
-        string button = Step(a, "show link/others/button0/Image");
+        string button = a.Step("show link/others/button0/Image");
         Assert.Contains("videoModel_button(Clone)/link/others/button0/Image active", button);
         Assert.DoesNotContain("texture blank", button);
-        Assert.Contains("child videoModel_button(Clone)", Step(a, "show videoPosition"));
-        Assert.Contains("child videoModel_button(Clone)", Step(a, "show ImageTarget"));
+        Assert.Contains("child videoModel_button(Clone)", a.Step("show videoPosition"));
+        Assert.Contains("child videoModel_button(Clone)", a.Step("show ImageTarget"));
         // The second button lists its link before its picture.
-        Assert.Contains("[UniWebView] load http://l.example/1", Step(a, "tap link/others/button1/Image"));
+        Assert.Contains("[UniWebView] load http://l.example/1", a.Step("tap link/others/button1/Image"));
     }
 
     [Fact]
@@ -78,8 +72,8 @@ public class ContentTests
     {
         App first = Run("see {\"sensorId\":\"v2\"}\nwait 2");
         App second = Run("see {\"sensorId\":\"v2\"}\nwait 2\nlose\nshow videoPosition", first.Data);
-        Assert.Contains("[VideoPlayer] play", Step(second, "see {\"sensorId\":\"v2\"}") + Step(second, "wait 2", 1));
-        Assert.Contains("child videoModel_withoutbutton(Clone)", Step(second, "show videoPosition"));
+        Assert.Contains("[VideoPlayer] play", second.Step("see {\"sensorId\":\"v2\"}") + second.Step("wait 2", 1));
+        Assert.Contains("child videoModel_withoutbutton(Clone)", second.Step("show videoPosition"));
         Assert.Equal(1, Count(second.Backend, "GET http://cdn.example/v.mp4"));
         Assert.True(File.Exists(Path.Combine(first.Data, "FileCache/v2/v2txt")));
     }
@@ -98,14 +92,14 @@ public class ContentTests
     {
         App a = Run("see {\"sensorId\":\"ant\"}\nwait 2\nshow head/Cylinder001\nshow ShadowLight\nshow DepthMask\nlose\nwait 1\n"
             + "show DragCtrl\nstate\ndrag 300 0\npress shuaxinModelBtn\nwait 1\nshow DragCtrl\nfind\nshow ImageTarget/antmodel(Clone)");
-        Assert.DoesNotContain("texture blank", Step(a, "show head/Cylinder001"));
-        Assert.Contains("shadows Soft", Step(a, "show ShadowLight"));
-        Assert.Contains("DepthMask active", Step(a, "show DepthMask"));
-        Assert.Contains("child antmodel(Clone)", Step(a, "show DragCtrl"));
-        Assert.Contains("scanning/shuaxinModelBtn", Step(a, "state"));
-        Assert.Contains("euler (0.0, 0.0, 0.0)", Step(a, "show DragCtrl", 1));
+        Assert.DoesNotContain("texture blank", a.Step("show head/Cylinder001"));
+        Assert.Contains("shadows Soft", a.Step("show ShadowLight"));
+        Assert.Contains("DepthMask active", a.Step("show DepthMask"));
+        Assert.Contains("child antmodel(Clone)", a.Step("show DragCtrl"));
+        Assert.Contains("scanning/shuaxinModelBtn", a.Step("state"));
+        Assert.Contains("euler (0.0, 0.0, 0.0)", a.Step("show DragCtrl", 1));
         Assert.Contains("tag ImageTarget\n  Transform position (0.0, 0.0, 0.0) euler (0.0, 0.0, 0.0) scale (1.0, 1.0, 1.0)",
-            Step(a, "show ImageTarget/antmodel(Clone)"));
+            a.Step("show ImageTarget/antmodel(Clone)"));
     }
 
     [Fact]
@@ -113,12 +107,12 @@ public class ContentTests
     {
         App a = Run("see {\"sensorId\":\"bank\"}\nwait 2\nshow ShadowLight\nlose\nwait 1\nshow DragCtrl/onebank(Clone)\npress restartRecoBtn\n"
             + "see {\"sensorId\":\"obj\"}\nwait 2\nshow ShadowLight\nshow ImageTarget/ObjModelTemp(Clone)");
-        Assert.Contains("shadows None", Step(a, "show ShadowLight"));
-        Assert.Contains("position (0.0, -0.5, 0.0)", Step(a, "show DragCtrl/onebank(Clone)"));
+        Assert.Contains("shadows None", a.Step("show ShadowLight"));
+        Assert.Contains("position (0.0, -0.5, 0.0)", a.Step("show DragCtrl/onebank(Clone)"));
         Assert.Contains("[OBJ] m: 4 vertices, 2 triangles", a.Output);
-        Assert.Contains("shadows Soft", Step(a, "show ShadowLight", 1));
+        Assert.Contains("shadows Soft", a.Step("show ShadowLight", 1));
         // A vertical model is turned to face the viewer.
-        Assert.Contains("euler (0.0, 180.0, 0.0)", Step(a, "show ImageTarget/ObjModelTemp(Clone)"));
+        Assert.Contains("euler (0.0, 180.0, 0.0)", a.Step("show ImageTarget/ObjModelTemp(Clone)"));
     }
 
     [Fact]
@@ -126,12 +120,12 @@ public class ContentTests
     {
         App a = Run("see {\"sensorId\":\"g6\"}\nframes 3\nshow RawImage\nlose\nshow RawImage\nfind\nshow RawImage\npress restartRecoBtn\n"
             + "see {\"sensorId\":\"g5\"}\nlose\nframes 3\nshow RawImage\nshow GifButtonPanel/Btn0");
-        Assert.StartsWith("show RawImage\nImageTarget/RawImage active", Step(a, "show RawImage"));
-        Assert.StartsWith("show RawImage\nUI/Gif_Panel/RawImage active", Step(a, "show RawImage", 1));
-        Assert.StartsWith("show RawImage\nImageTarget/RawImage active", Step(a, "show RawImage", 2));
+        Assert.StartsWith("show RawImage\nImageTarget/RawImage active", a.Step("show RawImage"));
+        Assert.StartsWith("show RawImage\nUI/Gif_Panel/RawImage active", a.Step("show RawImage", 1));
+        Assert.StartsWith("show RawImage\nImageTarget/RawImage active", a.Step("show RawImage", 2));
         // Lost at once (while it may still load): off-card once loaded.
-        Assert.StartsWith("show RawImage\nUI/Gif_Panel/RawImage active", Step(a, "show RawImage", 3));
-        string button = Step(a, "show GifButtonPanel/Btn0");
+        Assert.StartsWith("show RawImage\nUI/Gif_Panel/RawImage active", a.Step("show RawImage", 3));
+        string button = a.Step("show GifButtonPanel/Btn0");
         Assert.Contains("Btn0 active", button);
         Assert.DoesNotContain("sprite none", button);
     }
@@ -140,10 +134,10 @@ public class ContentTests
     public void WebContentPlaysTheRibbonThenOpensItsPage()
     {
         App a = Run("see {\"sensorId\":\"web\"}\nframes 5\nstate\nwait 3\nstate\npress webLinkPanel/BackBtn\nstate");
-        Assert.Contains("shown: caidaiPanel", Step(a, "state"));
-        Assert.Contains("web page: http://l.example/web", Step(a, "state", 1));
-        Assert.Contains("cloud recognition scanning", Step(a, "press webLinkPanel/BackBtn"));
-        string back = Step(a, "state", 2);
+        Assert.Contains("shown: caidaiPanel", a.Step("state"));
+        Assert.Contains("web page: http://l.example/web", a.Step("state", 1));
+        Assert.Contains("cloud recognition scanning", a.Step("press webLinkPanel/BackBtn"));
+        string back = a.Step("state", 2);
         Assert.DoesNotContain("web page", back);
         Assert.Contains("scanning/moreFuncBtn", back);
     }
@@ -153,15 +147,15 @@ public class ContentTests
     {
         App a = Run("localsee LocalTarget\nshow LocalTarget/ant\nshow LocalTarget/Light\nshow CloudRecognition\nstate\n"
             + "locallose LocalTarget\nshow LocalTarget/ant\nshow ARCamera/Camera/Light\nshow CloudRecognition\nstate");
-        Assert.Contains("MeshRenderer texture", Step(a, "show LocalTarget/ant"));
-        Assert.DoesNotContain("(disabled)", Step(a, "show LocalTarget/ant"));
-        Assert.DoesNotContain("(disabled)", Step(a, "show LocalTarget/Light"));
-        Assert.Contains("CloudRecoBehaviour (disabled)", Step(a, "show CloudRecognition"));
-        Assert.Contains("scanning/takePhotoBtn, scanning/takeVideoStartBtn", Step(a, "state"));
-        Assert.Contains("MeshRenderer (disabled) texture blank\n  BoxCollider (disabled)", Step(a, "show LocalTarget/ant", 1));
-        Assert.DoesNotContain("(disabled)", Step(a, "show ARCamera/Camera/Light"));
-        Assert.DoesNotContain("(disabled)", Step(a, "show CloudRecognition", 1));
-        string lost = Step(a, "state", 1);
+        Assert.Contains("MeshRenderer texture", a.Step("show LocalTarget/ant"));
+        Assert.DoesNotContain("(disabled)", a.Step("show LocalTarget/ant"));
+        Assert.DoesNotContain("(disabled)", a.Step("show LocalTarget/Light"));
+        Assert.Contains("CloudRecoBehaviour (disabled)", a.Step("show CloudRecognition"));
+        Assert.Contains("scanning/takePhotoBtn, scanning/takeVideoStartBtn", a.Step("state"));
+        Assert.Contains("MeshRenderer (disabled) texture blank\n  BoxCollider (disabled)", a.Step("show LocalTarget/ant", 1));
+        Assert.DoesNotContain("(disabled)", a.Step("show ARCamera/Camera/Light"));
+        Assert.DoesNotContain("(disabled)", a.Step("show CloudRecognition", 1));
+        string lost = a.Step("state", 1);
         Assert.Contains("scanning/moreFuncBtn", lost);
         Assert.DoesNotContain("takePhotoBtn", lost);
     }

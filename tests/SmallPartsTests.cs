@@ -10,12 +10,6 @@ public class SmallPartsTests
         return App.Run("content", "permission success\nframes 30\n" + commands);
     }
 
-    // The output of the n-th run of a command, up to the next command.
-    static string Step(App a, string command, int n = 0)
-    {
-        return a.Output.Split(new[] { "\n> " }, StringSplitOptions.None).Where(s => s.StartsWith(command + "\n")).ElementAt(n);
-    }
-
     // The app shows gifLinkBtn only when a share page is cancelled, and no capture button shows for a GIF,
     // so the panel is opened through its opener's method, as gifLinkBtn's onClick would.
     [Fact]
@@ -23,15 +17,15 @@ public class SmallPartsTests
     {
         App a = Run("see {\"sensorId\":\"g5\"}\nwait 2\npress GifButtonPanel OnLinkBtnClick\nwait 0.44\nshow MaskBtn\nwait 0.06\nshow MaskBtn\n"
             + "press GifButtonPanel/Btn0\nstate\npress webLinkPanel/BackBtn\npress MaskBtn\nwait 0.44\nshow GifButtonPanel\nwait 0.06\nshow GifButtonPanel");
-        Assert.Contains("MaskBtn inactive", Step(a, "show MaskBtn"));
-        Assert.Contains("MaskBtn active", Step(a, "show MaskBtn", 1));
-        Assert.Contains("web page: http://l.example/g0", Step(a, "state"));
+        Assert.Contains("MaskBtn inactive", a.Step("show MaskBtn"));
+        Assert.Contains("MaskBtn active", a.Step("show MaskBtn", 1));
+        Assert.Contains("web page: http://l.example/g0", a.Step("state"));
         Assert.Contains("operateType=LINK&channel=&linkAddr=http%3A%2F%2Fl.example%2Fg0", a.Backend);
         // The panel stays up while "moveBack" plays, then goes at 0.5 s.
-        string closing = Step(a, "show GifButtonPanel");
+        string closing = a.Step("show GifButtonPanel");
         Assert.Contains("GifButtonPanel active\n  RectTransform anchoredPosition (0.0, -400.0)", closing);
         Assert.Contains("child MaskBtn (inactive)", closing);
-        Assert.Contains("GifButtonPanel inactive", Step(a, "show GifButtonPanel", 1));
+        Assert.Contains("GifButtonPanel inactive", a.Step("show GifButtonPanel", 1));
     }
 
     // The scene's DepthMask carries SetRenderQueue; it wakes, and sets its queue, when the ant model shows it.
