@@ -359,7 +359,6 @@ public class LoadingData : MonoBehaviour
             }
             else
             {
-                this.DeleteCache();
                 GameObject.Find("ARCamera").GetComponent<VideoPlaybackController>().enabled = false;
                 GetWebResources();
             }
@@ -778,6 +777,7 @@ public class LoadingData : MonoBehaviour
         JsonData Jsondata_Getimagelink2 = JsonMapper.ToObject(StringTable.jsonStr);
         JsonData drawingUnits0 = Jsondata_Getimagelink2["data"]["drawingModule"]["drawingUnits"];
         StringTable.AssetType = string.Empty;
+        StringTable.AssetBundleURL = null;
         for (int i = 0; i < drawingUnits0.Count; i++)
         {
 
@@ -793,7 +793,7 @@ public class LoadingData : MonoBehaviour
                         StringTable.AssetType = (string)drawingUnits0[i]["drawingResources"][0]["serviceProps"]["packageType"];
                     }
                     // Only the Android package URL is kept. When no entry matches, AssetBundleURL
-                    // keeps whatever value it held before.
+                    // stays null.
                     if ((string)drawingUnits0[i]["drawingResources"][0]["serviceProps"]["osType"] == "android")
                     {
                         StringTable.AssetBundleURL = (string)drawingUnits0[i]["drawingResources"][0]["resourceUrl"];
@@ -1449,6 +1449,13 @@ public class LoadingData : MonoBehaviour
         EventManager<GameObject>.RemoveEvent(EventType.GifToca);
         EventManager<GameObject>.TriggerEvent(EventType.GifToReset, gif);
         EventManager<GameObject>.RemoveEvent(EventType.GifToReset);
+        // Shown, as the share pages' CancelShare restores them: the capture buttons, and the link
+        // button when the GIF has link buttons.
+        if (!StringTable.IsShareingPhoto)
+        {
+            UIManagerController.GetInstance.RecordSupportEnableVideoButton(true);
+            UIManagerController.GetInstance.gifLinkBtn.SetActive(bHaveGifBtn);
+        }
     }
 
     #endregion

@@ -75,6 +75,7 @@ public class ContentTests
         Assert.Contains("[VideoPlayer] play", second.Step("see {\"sensorId\":\"v2\"}") + second.Step("wait 2", 1));
         Assert.Contains("child videoModel_withoutbutton(Clone)", second.Step("show videoPosition"));
         Assert.Equal(1, Count(second.Backend, "GET http://cdn.example/v.mp4"));
+        Assert.Equal(1, Count(second.Backend, "GET http://app.example/api/sensor/v2"));
         Assert.True(File.Exists(Path.Combine(first.Data, "FileCache/v2/v2txt")));
     }
 
@@ -106,21 +107,29 @@ public class ContentTests
     public void OtherBundleAndObjModelArePlacedByTheirTemplates()
     {
         App a = Run("see {\"sensorId\":\"bank\"}\nwait 2\nshow ShadowLight\nlose\nwait 1\nshow DragCtrl/onebank(Clone)\npress restartRecoBtn\n"
-            + "see {\"sensorId\":\"obj\"}\nwait 2\nshow ShadowLight\nshow ImageTarget/ObjModelTemp(Clone)");
+            + "see {\"sensorId\":\"obj\"}\nwait 2\nshow ShadowLight\nshow ImageTarget/ObjModelTemp(Clone)\npress restartRecoBtn\n"
+            + "see {\"sensorId\":\"ios\"}\nwait 2\nshow ImageTarget");
         Assert.Contains("shadows None", a.Step("show ShadowLight"));
         Assert.Contains("position (0.0, -0.5, 0.0)", a.Step("show DragCtrl/onebank(Clone)"));
         Assert.Contains("[OBJ] m: 4 vertices, 2 triangles", a.Output);
         Assert.Contains("shadows Soft", a.Step("show ShadowLight", 1));
         // A vertical model is turned to face the viewer.
         Assert.Contains("euler (0.0, 180.0, 0.0)", a.Step("show ImageTarget/ObjModelTemp(Clone)"));
+        // No Android package: no model, whatever was shown before.
+        Assert.Contains("服务器返回资源路径错误: StringTable.AssetBundleURL == null", a.Step("see {\"sensorId\":\"ios\"}"));
+        Assert.DoesNotContain("(Clone)", a.Step("show ImageTarget"));
     }
 
     [Fact]
     public void GifShowsOnThePictureOffCardAndBackWithItsLinkButtons()
     {
-        App a = Run("see {\"sensorId\":\"g6\"}\nframes 3\nshow RawImage\nlose\nshow RawImage\nfind\nshow RawImage\npress restartRecoBtn\n"
-            + "see {\"sensorId\":\"g5\"}\nlose\nframes 3\nshow RawImage\nshow GifButtonPanel/Btn0");
+        App a = Run("see {\"sensorId\":\"g6\"}\nframes 3\nshow RawImage\nstate\nlose\nshow RawImage\nfind\nshow RawImage\npress restartRecoBtn\nstate\n"
+            + "see {\"sensorId\":\"g5\"}\nlose\nframes 3\nshow RawImage\nshow GifButtonPanel/Btn0\nstate");
         Assert.StartsWith("show RawImage\nImageTarget/RawImage active", a.Step("show RawImage"));
+        // Shown, the GIF has the capture buttons; the link button only when it has link buttons.
+        Assert.Contains("scanning/restartRecoBtn, scanning/takePhotoBtn, scanning/takeVideoStartBtn, Yonghuxieyi", a.Step("state"));
+        Assert.DoesNotContain("takePhotoBtn", a.Step("state", 1));
+        Assert.Contains("scanning/takeVideoStartBtn, scanning/gifLinkBtn", a.Step("state", 2));
         Assert.StartsWith("show RawImage\nUI/Gif_Panel/RawImage active", a.Step("show RawImage", 1));
         Assert.StartsWith("show RawImage\nImageTarget/RawImage active", a.Step("show RawImage", 2));
         // Lost at once (while it may still load): off-card once loaded.

@@ -10,12 +10,10 @@ public class SmallPartsTests
         return App.Run("content", "permission success\nframes 30\n" + commands);
     }
 
-    // The app shows gifLinkBtn only when a share page is cancelled, and no capture button shows for a GIF,
-    // so the panel is opened through its opener's method, as gifLinkBtn's onClick would.
     [Fact]
     public void GifLinkPanelOpensShowsItsMaskLateAndItsButtonOpensItsLink()
     {
-        App a = Run("see {\"sensorId\":\"g5\"}\nwait 2\npress GifButtonPanel OnLinkBtnClick\nwait 0.44\nshow MaskBtn\nwait 0.06\nshow MaskBtn\n"
+        App a = Run("see {\"sensorId\":\"g5\"}\nwait 2\npress gifLinkBtn\nwait 0.44\nshow MaskBtn\nwait 0.06\nshow MaskBtn\n"
             + "press GifButtonPanel/Btn0\nstate\npress webLinkPanel/BackBtn\npress MaskBtn\nwait 0.44\nshow GifButtonPanel\nwait 0.06\nshow GifButtonPanel");
         Assert.Contains("MaskBtn inactive", a.Step("show MaskBtn"));
         Assert.Contains("MaskBtn active", a.Step("show MaskBtn", 1));
