@@ -40,10 +40,6 @@ public class SharePreviewCanvasManager : MonoBehaviour {
     {
 
         ssdk = GameObject.Find("ARCamera").GetComponent<ShareSDK>();
-        // Routes all share results from the shared component to this panel; whichever instance
-        // sets it last receives the callbacks.
-        ssdk.shareHandler = ShareResultHandler;
-        StartCoroutine(ShowPreviewPhoto());
     }
 
     /// <summary>
@@ -59,6 +55,9 @@ public class SharePreviewCanvasManager : MonoBehaviour {
         previewPhoto_Image.gameObject.SetActive(false);
         bg.SetActive(false);
         shareImageMask.SetActive(true);
+        // Share results from the shared component go to the page on screen; the video page takes
+        // them back when it is shown.
+        GameObject.Find("ARCamera").GetComponent<ShareSDK>().shareHandler = ShareResultHandler;
 
         StartCoroutine(ShowPreviewPhoto());
     }

@@ -66,7 +66,6 @@ public class ShareVideoCanvasManager : MonoBehaviour
         // Requires an object named "ARCamera" carrying the ShareSDK component; if it is missing,
         // GetComponent fails and no share result is ever received.
         ssdk = GameObject.Find("ARCamera").GetComponent<cn.sharesdk.unity3d.ShareSDK>();
-        ssdk.shareHandler = ShareResultHandler;
         ssdk.authHandler = AuthResultHandler;
         ssdk.showUserHandler = GetUserInfoResultHandler;
     }
@@ -81,6 +80,8 @@ public class ShareVideoCanvasManager : MonoBehaviour
         ShareResultAlert_Text.enabled = false;
         Alert.enabled = false;
         ShareingAlert_background.enabled = false;
+        // Share results go to the page on screen; the photo page takes them back when it is shown.
+        GameObject.Find("ARCamera").GetComponent<cn.sharesdk.unity3d.ShareSDK>().shareHandler = ShareResultHandler;
     }
 
     void OnDisable()

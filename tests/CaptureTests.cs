@@ -67,9 +67,9 @@ public class CaptureTests
     [Fact]
     public void VideoIsRecordedUploadedSharedAndPlayed()
     {
-        App app = Run("press takeVideoStartBtn\nwait 4.5\nshow takeVideoProgBtn\nshow videoTimeText\npress takeVideoStopBtn\nframes 5\nstate\n"
+        App app = Run("press takePhotoBtn\nuntil shareImageMask inactive\npress sharepreview/CancelBtn\npress takeVideoStartBtn\nwait 4.5\nshow takeVideoProgBtn\nshow videoTimeText\npress takeVideoStopBtn\nframes 5\nstate\n"
             + "show sharevideo/previewPhoto\nshow sharevideo/maskImage\npress sharevideo/WechatFriends\nwait 2\npress sharevideo/PlayBtn\n"
-            + "press sharevideo/CancelBtn\nstate\nstats");
+            + "press sharevideo/CancelBtn\nstate\npress takePhotoBtn\nuntil shareImageMask inactive\npress QQFriends\nwait 2\nstats");
         Assert.Contains("fill 0.4", app.After("show takeVideoProgBtn"));
         Assert.Contains("Text: 00:04", app.After("show videoTimeText"));
         Assert.Contains("panels: sharevideo", app.After("press takeVideoStopBtn"));
@@ -84,6 +84,8 @@ public class CaptureTests
         Assert.Single(Directory.GetFiles(Path.Combine(app.Data, "Gallery", "Video"), "Ralnorix_*.mp4"));
         Assert.Matches(@"PlayFullScreenMovie file://.*/everyplay/session_\d+/video.mp4", app.After("press sharevideo/PlayBtn"));
         Assert.Contains("panels: scanning\n", app.After("press sharevideo/CancelBtn"));
+        // Both pages shown: a photo shared after the video page is still the photo page's share.
+        Assert.Contains("operateType=PHOTO_SHARE&channel=QQ&", app.Backend);
     }
 
     [Fact]
