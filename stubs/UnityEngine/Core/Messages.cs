@@ -136,7 +136,8 @@ namespace UnityEngine
             if (w is WaitForFixedUpdate) return phase == Phase.Fixed && Time.frameCount > co.yieldFrame;
             if (phase != Phase.Update) return false;
             if (w is WaitForSeconds) return Time.time >= co.resumeTime - 0.0001f;
-            if (w is CustomYieldInstruction cy) return !cy.keepWaiting;
+            // As in Unity, a yielded instruction resumes no earlier than the next frame.
+            if (w is CustomYieldInstruction cy) return Time.frameCount > co.yieldFrame && !cy.keepWaiting;
             if (w is AsyncOperation op) return op.isDone;
             if (w is Coroutine inner) return inner.done;
             return Time.frameCount > co.yieldFrame;
