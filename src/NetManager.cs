@@ -160,7 +160,8 @@ public class NetManager : MonoBehaviour
             {
                 string version = jsondata["data"]["android"].ToString();
 
-                if (StringTable.VERSION.CompareTo(version) < 0)
+                // The numbers after the "V" are compared as numbers, so V2.10.0 is newer than V2.3.9.
+                if (new System.Version(StringTable.VERSION.TrimStart('V')).CompareTo(new System.Version(version.TrimStart('V'))) < 0)
                 {
                     UIManagerController.GetInstance.VersionUpPanel.SetActive(true);
                 }

@@ -4,7 +4,8 @@ using Xunit;
 
 // Jobs 1 to 4 through the start: permission, first-launch agreement, network and version check, page navigation.
 // Content: launch/new (a newer "android" version and three server messages), launch/same (the app's version, no
-// messages, two pages), launch itself (no version reply: 404).
+// messages, two pages), launch/v2.10.0, launch/v2.3.10 and launch/v2.3.8 (those versions), launch itself (no
+// version reply: 404).
 public class LaunchTests
 {
     const string Hint = "show scanning/ScaningAlertPanel/ScanningAlertText";
@@ -86,6 +87,11 @@ public class LaunchTests
         Assert.Equal(new[] { "消息一", "消息一", "消息二", "消息三", "消息一" },
             Each(app, Hint).Select(o => o.Split('\n').First(l => l.StartsWith("  Text: ")).Substring(8)).ToArray());
         Assert.DoesNotContain("OpenURL", app.Output);
+        // Numbers compare as numbers: "V2.3.9" sorts after these as text.
+        foreach (string newer in new[] { "launch/v2.10.0", "launch/v2.3.10" })
+        {
+            Assert.Contains("VersionUpPanel/UpdateBtn", Each(App.Run(newer, Start + "state\n"), "state")[0]);
+        }
     }
 
     [Fact]
@@ -112,9 +118,9 @@ public class LaunchTests
     }
 
     [Fact]
-    public void Job3_SameVersionOrNoReplyLeavesScanningAsItIs()
+    public void Job3_SameOrOlderVersionOrNoReplyLeavesScanningAsItIs()
     {
-        foreach (string content in new[] { "launch/same", "launch" })
+        foreach (string content in new[] { "launch/same", "launch/v2.3.8", "launch" })
         {
             App app = App.Run(content, Start + "wait 6\nstate\n");
             Assert.Contains("GET http://app.example/api/appCommon/latestVersion", app.Backend);
