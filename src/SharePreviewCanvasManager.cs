@@ -36,12 +36,6 @@ public class SharePreviewCanvasManager : MonoBehaviour {
 	private string shareImagePath;
     private Thread athread = null;
 
-    private void Start()
-    {
-
-        ssdk = GameObject.Find("ARCamera").GetComponent<ShareSDK>();
-    }
-
     /// <summary>
     /// Resets every notice and the preview each time the panel is shown, and raises the mask again
     /// so sharing waits for a fresh compressed file.
@@ -57,7 +51,8 @@ public class SharePreviewCanvasManager : MonoBehaviour {
         shareImageMask.SetActive(true);
         // Share results from the shared component go to the page on screen; the video page takes
         // them back when it is shown.
-        GameObject.Find("ARCamera").GetComponent<ShareSDK>().shareHandler = ShareResultHandler;
+        ssdk = GameObject.Find("ARCamera").GetComponent<ShareSDK>();
+        ssdk.shareHandler = ShareResultHandler;
 
         StartCoroutine(ShowPreviewPhoto());
     }

@@ -63,9 +63,7 @@ public class ShareVideoCanvasManager : MonoBehaviour
 
     void Start()
     {
-        // Requires an object named "ARCamera" carrying the ShareSDK component; if it is missing,
-        // GetComponent fails and no share result is ever received.
-        ssdk = GameObject.Find("ARCamera").GetComponent<cn.sharesdk.unity3d.ShareSDK>();
+        // ssdk is found in OnEnable, which runs first.
         ssdk.authHandler = AuthResultHandler;
         ssdk.showUserHandler = GetUserInfoResultHandler;
     }
@@ -80,8 +78,11 @@ public class ShareVideoCanvasManager : MonoBehaviour
         ShareResultAlert_Text.enabled = false;
         Alert.enabled = false;
         ShareingAlert_background.enabled = false;
-        // Share results go to the page on screen; the photo page takes them back when it is shown.
-        GameObject.Find("ARCamera").GetComponent<cn.sharesdk.unity3d.ShareSDK>().shareHandler = ShareResultHandler;
+        // Requires an object named "ARCamera" carrying the ShareSDK component; if it is missing,
+        // GetComponent fails and no share result is ever received. Share results go to the page on
+        // screen; the photo page takes them back when it is shown.
+        ssdk = GameObject.Find("ARCamera").GetComponent<cn.sharesdk.unity3d.ShareSDK>();
+        ssdk.shareHandler = ShareResultHandler;
     }
 
     void OnDisable()
