@@ -7,18 +7,10 @@ using Xunit;
 // Jobs 13, 14 and 19: photo and video capture with sharing, and the usage statistics, on model content.
 public class CaptureTests
 {
-    // A fresh device folder; the start writes the version file, so the new-user guide stays closed.
-    static string Device()
-    {
-        string data = App.NewData();
-        Directory.CreateDirectory(data);
-        return data;
-    }
-
     static App Run(string commands, string data = null, string sensor = "cap-a")
     {
         return App.Run("capture", "permission success\nframes 30\npress Yonghuxieyi/AgreeBtn\nsee {\"sensorId\":\"" + sensor + "\"}\nwait 2\n"
-            + commands, data ?? Device());
+            + commands, data);
     }
 
     static int Count(string text, string part) { return Regex.Matches(text, Regex.Escape(part)).Count; }

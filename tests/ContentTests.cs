@@ -7,17 +7,9 @@ using Xunit;
 // Scanning and the content of a cloud target (jobs 6 to 10 and 18), on tests/data/content.
 public class ContentTests
 {
-    // A fresh device folder; the start writes the version file, so the new-user guide stays closed.
-    static string Device()
-    {
-        string d = App.NewData();
-        Directory.CreateDirectory(d);
-        return d;
-    }
-
     static App Run(string commands, string data = null)
     {
-        return App.Run("content", "permission success\nframes 30\nwait 2\n" + commands, data ?? Device());
+        return App.Run("content", "permission success\nframes 30\nwait 2\n" + commands, data);
     }
 
     static int Count(string text, string part)

@@ -24,20 +24,8 @@ namespace UnityEngine
         public static int Abs(int i) => Math.Abs(i);
         public static float Min(float a, float b) => a < b ? a : b;
         public static int Min(int a, int b) => a < b ? a : b;
-        public static float Min(params float[] values)
-        {
-            float m = values.Length == 0 ? 0f : values[0];
-            foreach (float v in values) m = v < m ? v : m;
-            return m;
-        }
         public static float Max(float a, float b) => a > b ? a : b;
         public static int Max(int a, int b) => a > b ? a : b;
-        public static float Max(params float[] values)
-        {
-            float m = values.Length == 0 ? 0f : values[0];
-            foreach (float v in values) m = v > m ? v : m;
-            return m;
-        }
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
         public static float Exp(float p) => (float)Math.Exp(p);
         public static float Log(float f) => (float)Math.Log(f);
