@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -24,6 +25,7 @@ namespace UnityEngine
         static int pendingLevel = -1;
         internal static AsyncOperation pendingLoad;
         static int backgroundCount;
+        static Task backgroundChain = Task.CompletedTask;
 
         public static void Log(string line)
         {
@@ -62,16 +64,17 @@ namespace UnityEngine
         public static readonly Dictionary<string, Object> Resources = new Dictionary<string, Object>();
         public static void RegisterResource(string path, Object asset) { Resources[path] = asset; }
 
-        /// <summary>Runs work on a worker thread; frames wait for it, so I/O takes no game time.</summary>
+        /// <summary>Runs work off the main thread, one piece after another in the order asked (so requests reach
+        /// a server in the order made); frames wait for it, so I/O takes no game time.</summary>
         public static void Background(Action work)
         {
             Interlocked.Increment(ref backgroundCount);
-            new Thread(() =>
+            backgroundChain = backgroundChain.ContinueWith(_ =>
             {
                 try { work(); }
                 catch (Exception e) { Post(() => LogException(e)); }
                 finally { Interlocked.Decrement(ref backgroundCount); }
-            }) { IsBackground = true }.Start();
+            }, TaskScheduler.Default);
         }
 
         /// <summary>Runs an action on the main thread at the start of the next frame.</summary>

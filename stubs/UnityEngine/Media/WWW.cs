@@ -91,7 +91,6 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction, IDisposable
     {
         private volatile bool done;
-        private volatile float received;
         private byte[] body = new byte[0];
         private string failure;
         private HttpWebRequest request;
@@ -112,7 +111,7 @@ namespace UnityEngine
 
         public string url { get; private set; }
         public bool isDone { get { return done; } }
-        public float progress { get { return done ? 1f : received; } }
+        public float progress { get { return done ? 1f : 0f; } }
         public override bool keepWaiting { get { return !done; } }
 
         // null on success; else the status line ("404 Not Found") or what went wrong.
@@ -173,7 +172,8 @@ namespace UnityEngine
             {
                 failure = e.Message;
             }
-            done = true;
+            // Seen done from the next frame on, whatever the thread's timing.
+            EngineHost.Post(() => done = true);
         }
 
         private void Fetch(byte[] postData, Dictionary<string, string> headers)
@@ -223,17 +223,7 @@ namespace UnityEngine
             using (Stream stream = response.GetResponseStream())
             using (var content = new MemoryStream())
             {
-                long total = response.ContentLength;
-                var buffer = new byte[16384];
-                int n;
-                while ((n = stream.Read(buffer, 0, buffer.Length)) > 0)
-                {
-                    content.Write(buffer, 0, n);
-                    if (total > 0)
-                    {
-                        received = Math.Min(0.99f, (float)content.Length / total);
-                    }
-                }
+                stream.CopyTo(content);
                 body = content.ToArray();
             }
         }
