@@ -27,6 +27,11 @@ public class ImagePageManager : MonoBehaviour
         EventTriggerListener.Get(imagepage.gameObject).onClick = OnClickImage;
     }
 
+    void OnDestroy()
+    {
+        EventManager<int>.RemoveEvent(EventType.OpenImagePage, SetImageView);
+    }
+
     public void OnClickImage(GameObject go)
     {
         // Toggles the title between y 0 and y 94.

@@ -533,6 +533,7 @@ public class LoadingData : MonoBehaviour
         FileStream fileStream = System.IO.File.OpenRead(configure_path);
         StreamReader fStream = new StreamReader(fileStream);
         string json = fStream.ReadToEnd();
+        fStream.Close();
         return json;
     }
 
@@ -1488,8 +1489,8 @@ public class LoadingData : MonoBehaviour
         else
         {
         // The OBJ resource URL is a comma-separated list, and the file containing ".obj" names the
-        // model. The model is loaded only after the last entry is written, so the .obj and its
-        // companion files must all be in the cache first.
+        // model. The model is loaded only after the loop has written every entry, so the .obj and
+        // its companion files must all be in the cache first.
         string[] objURLs = StringTable.AssetBundleURL.Split(',');//以逗号,分割
 
         //去除下载地址中为空的地址的索引
@@ -1527,31 +1528,29 @@ public class LoadingData : MonoBehaviour
 
             if (www.error != null)
             {
-                // Only a failure on the first non-empty URL aborts the load. Later failures fall
-                // through and write whatever bytes came back.
+                // Only a failure on the first non-empty URL aborts the load. A later failure
+                // writes nothing and the next entry is downloaded.
                 if (i == startIndex)
                 {
                         this.DeleteCache();
                     throw new System.Exception("WWW download had an error: 访问资源路径：" + objURLs[i] + www.error);
                 }
+                continue;
             }
             string objFilePath = Application.persistentDataPath + "/FileCache/" + sensorID + "/" + fileExtand;
             byte[] contentBytes = www.bytes;
             CreateFile(objFilePath, contentBytes);//obj模型文件的下载
+        }
 
-            //最后一个文件下载完写入文件后 将模型加载出来 
-            if (i == (objURLs.Length - 1))
-            {
-                //实例化
-                UnityEngine.Object prefab = Resources.Load("ObjModelTemp");
-                GameObject objModel = (GameObject)Instantiate(prefab) as GameObject;
-                if (objModel != null)
-                {
-                    Debug.Log(ObjModelFilePath());
-                    objModel.GetComponent<OBJ>().StartLoad(ObjModelFilePath());
-                    model = objModel;
-                }
-            }
+        //最后一个文件下载完写入文件后 将模型加载出来 
+        //实例化
+        UnityEngine.Object prefab = Resources.Load("ObjModelTemp");
+        GameObject objModel = (GameObject)Instantiate(prefab) as GameObject;
+        if (objModel != null)
+        {
+            Debug.Log(ObjModelFilePath());
+            objModel.GetComponent<OBJ>().StartLoad(ObjModelFilePath());
+            model = objModel;
         }
         }
         if (model == null)

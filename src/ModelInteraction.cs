@@ -69,7 +69,7 @@ public class ModelInteraction : MonoBehaviour  {
 
         IdealYaw = yaw = initialRotation.y;
 
-        IdealPitch = pitch = initialRotation.x;
+        IdealPitch = pitch = Mathf.DeltaAngle(0f, initialRotation.x);
 
 		moveOffset = IdealMoveOffset = initialPosition;
 
@@ -110,7 +110,7 @@ public class ModelInteraction : MonoBehaviour  {
 	public	void	ResetObj () {
 		IdealZoom = initialZoom;
 
-			yaw = yaw % 360f;
+			yaw = Mathf.DeltaAngle(0f, yaw);
 			IdealYaw = 0f;
 			IdealPitch = 0f;
 		

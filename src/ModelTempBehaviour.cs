@@ -468,7 +468,7 @@ public class ModelTempBehaviour : MonoBehaviour
             return;
         }
         target.transform.SetParent(this.transform);
-        target.transform.localRotation = new Quaternion(0, 0, 0,0);
+        target.transform.localRotation = Quaternion.identity;
         target.transform.localPosition = new Vector3(0, 0, 0);
         Transform video = target.transform.FindChild("video");
         Transform link = target.transform.FindChild("link");
@@ -549,7 +549,7 @@ public class ModelTempBehaviour : MonoBehaviour
         videoBehavior = target.GetComponentInChildren<VideoPlaybackBehaviour>();
         // The target transform is reset to an identity pose at the world origin while the video is
         // parented to the camera.
-        this.transform.localRotation = new Quaternion(0, 0, 0, 0);
+        this.transform.localRotation = Quaternion.identity;
         this.transform.localScale = new Vector3(1, 1, 1);
         this.transform.position = new Vector3(0, 0, 0);
         Transform model = Camera.main.transform.FindChild("videoPosition");
@@ -678,7 +678,7 @@ public class ModelTempBehaviour : MonoBehaviour
             }
         }
         //视频识别后ipad情况下缩小
-        if (Screen.height / Screen.width > 1.7f)
+        if ((float)Screen.height / Screen.width > 1.7f)
         {
             model_scale *= 0.8f;
         }

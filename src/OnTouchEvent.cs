@@ -20,7 +20,7 @@ public class OnTouchEvent : MonoBehaviour {
 
             RaycastHit hit = new RaycastHit();
 
-            if (Physics.Raycast(ray, out hit, Mathf.Infinity))
+            if (Physics.Raycast(ray, out hit, Mathf.Infinity) && hit.collider.gameObject == gameObject)
             {
                 this.GetComponent<Animation>().AddClip(motionAnimationClip, "Motion");
                 this.GetComponent<Animation>().Play("Motion");

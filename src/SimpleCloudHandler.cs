@@ -48,7 +48,7 @@ public class SimpleCloudHandler : MonoBehaviour, ICloudRecoEventHandler
                 UIManagerController.GetInstance.scaningStrip.SetActive(true);
             }                
         }
-        else {
+        else if (!StringTable.isGuide) {
             StartCoroutine(StopCloudReco());
         }
         if (StringTable.isGuide)

@@ -9,6 +9,8 @@ public class WebLinkManager : MonoBehaviour
 
     private string url;
 
+    private bool pausedVideo;
+
     void OnEnable()
     {
         FeedbackView = GetComponent<UniWebView>();
@@ -26,6 +28,7 @@ public class WebLinkManager : MonoBehaviour
 
     public void OpenWebLink(string url) {
         this.url = url;
+        pausedVideo = false;
         FAQView.OpenNewWebview(url,false);
         if("004"==StringTable.hadBeenInstancedTemID){
             return ;
@@ -41,6 +44,7 @@ public class WebLinkManager : MonoBehaviour
                VideoPlaybackBehaviour m=child0.GetComponent<VideoPlaybackBehaviour>();
                 if (m!=null && m.CurrentState==VideoPlayerHelper.MediaState.PLAYING){
                  m.VideoPlayer.Pause();
+                 pausedVideo = true;
             }
          }
     }
@@ -61,7 +65,7 @@ public class WebLinkManager : MonoBehaviour
                       return ;
                   }
              VideoPlaybackBehaviour m=child0.GetComponent<VideoPlaybackBehaviour>();
-               if(m!=null ){
+               if(m!=null && pausedVideo){
                   m.VideoPlayer.Play(false,m.VideoPlayer.GetCurrentPosition());
             }
          }

@@ -74,14 +74,17 @@ public class WebView : MonoBehaviour
 
     public  UniWebView CreateWebView(bool showloading)
     {
-        // Reuses an existing WebView00 object, but AddComponent still adds another UniWebView to
-        // it on each call.
+        // Reuses an existing WebView00 object and its UniWebView.
         var webView = GameObject.Find("WebView00");
         if (webView == null)
         {
             webView = new GameObject("WebView00");
         }
-        var uniwebview = webView.AddComponent<UniWebView>();
+        var uniwebview = webView.GetComponent<UniWebView>();
+        if (uniwebview == null)
+        {
+            uniwebview = webView.AddComponent<UniWebView>();
+        }
         uniwebview.toolBarShow = false;
         newUniwebviewName = webView.name;
         uniwebview.gameObject.tag = "WebView";

@@ -54,6 +54,8 @@ public class ContentTests
         Assert.Contains("videoModel_button(Clone)/link/others/button0/Image active", button);
         Assert.DoesNotContain("texture blank", button);
         Assert.Contains("child videoModel_button(Clone)", a.Step("show videoPosition"));
+        // On a 1080 x 1920 screen the video off-card is shrunk to 0.8 of its size.
+        Assert.Contains("scale (2.4, 2.4, 2.4)", a.Step("show videoPosition"));
         Assert.Contains("child videoModel_button(Clone)", a.Step("show ImageTarget"));
         // The second button lists its link before its picture.
         Assert.Contains("[UniWebView] load http://l.example/1", a.Step("tap link/others/button1/Image"));
@@ -103,7 +105,9 @@ public class ContentTests
             + "see {\"sensorId\":\"ios\"}\nwait 2\nshow ImageTarget");
         Assert.Contains("shadows None", a.Step("show ShadowLight"));
         Assert.Contains("position (0.0, -0.5, 0.0)", a.Step("show DragCtrl/onebank(Clone)"));
+        // The list's failed m.mtl is not cached, and its trailing comma still gives the model.
         Assert.Contains("[OBJ] m: 4 vertices, 2 triangles", a.Output);
+        Assert.False(File.Exists(Path.Combine(a.Data, "FileCache/obj/m.mtl")));
         Assert.Contains("shadows Soft", a.Step("show ShadowLight", 1));
         // A vertical model is turned to face the viewer.
         Assert.Contains("euler (0.0, 180.0, 0.0)", a.Step("show ImageTarget/ObjModelTemp(Clone)"));
