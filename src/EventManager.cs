@@ -50,9 +50,9 @@ public class EventManager<T>
          if (eventDic.ContainsKey(type))
          {
              List<Action<T>> lsAct = eventDic[type];
-             // Adding or removing a handler for this type from inside a handler changes the list
-             // mid-loop, and foreach then throws InvalidOperationException.
-             foreach (var item in lsAct)
+             // The handlers are called from a copy, so a handler may add or remove handlers for
+             // this type; those changes take effect from the next trigger.
+             foreach (var item in lsAct.ToArray())
              {
                  item(data);
              }

@@ -53,65 +53,67 @@ public class NetManager : MonoBehaviour
         {
             form.AddField(postArg.Key, postArg.Value);
         }
-        WWW www = new WWW(url, form);
-        yield return www;
-        if (www.error != null)
+        using (WWW www = new WWW(url, form))
         {
-            Debug.Log("error: " + www.error);
-            UIManagerController.GetInstance.HongbaoMask.SetActive(false);
-            UIManagerController.GetInstance.UITipText(StringTable.NET_ERROR);
-        }
-        else
-        {
-            Debug.Log("request result :" + www.text);
-
-            if (StringTable.isRedpackActivity)
+            yield return www;
+            if (www.error != null)
             {
-                JsonData jsondata = JsonMapper.ToObject(www.text);
-                var uiManager = UIManagerController.GetInstance;
-               uiManager.HongbaoMask.SetActive(false);
-                //出错
-                if (jsondata["status"].ToString().Equals("error"))
+                Debug.Log("error: " + www.error);
+                UIManagerController.GetInstance.HongbaoMask.SetActive(false);
+                UIManagerController.GetInstance.UITipText(StringTable.NET_ERROR);
+            }
+            else
+            {
+                Debug.Log("request result :" + www.text);
+
+                if (StringTable.isRedpackActivity)
                 {
-                    UIManagerController.GetInstance.UITipText(StringTable.NET_ERROR);
-                    Debug.Log("service error status: " + www.text);
-                    Debug.Log("url: "+url+" form: "+form);
+                    JsonData jsondata = JsonMapper.ToObject(www.text);
+                    var uiManager = UIManagerController.GetInstance;
+                   uiManager.HongbaoMask.SetActive(false);
+                    //出错
+                    if (jsondata["status"].ToString().Equals("error"))
+                    {
+                        UIManagerController.GetInstance.UITipText(StringTable.NET_ERROR);
+                        Debug.Log("service error status: " + www.text);
+                        Debug.Log("url: "+url+" form: "+form);
                     
-                    yield break;
-                }
-
-                if (jsondata["data"]["result"].ToString().Equals("FAIL"))
-                {
-                    //fail
-                    uiManager.UITipText(jsondata["data"]["msg"].ToString());
-                }
-                else if (jsondata["data"]["result"].ToString().Equals("UNCONCERNED"))
-                {
-                    //请扫码
-                    //receive
-                    string redpackAmout = jsondata["data"]["redpackAmout"].ToString();
-                    uiManager.MoneyTextA.text = "<color=#fad9af>" + redpackAmout + "<size= 28> 元</size></color>";
-                    DOTweenAnimation doTween = uiManager.HongbaoB.GetComponent<DOTweenAnimation>();
-                    doTween.DORestartById("scaleBack");
-                    uiManager.HongbaoA.SetActive(true);
-                    DOTweenAnimation doTweenC = uiManager.HongbaoA.GetComponent<DOTweenAnimation>();
-                    doTweenC.DORestartById("scaleOne");
-                }
-                else
-                {
-                    string redpackAmout = jsondata["data"]["redpackAmout"].ToString();
-                    uiManager.MoneyTextC.text = "<color=#fad9af>" + redpackAmout + "<size= 28> 元</size></color>";
-                    DOTweenAnimation doTween = uiManager.HongbaoB.GetComponent<DOTweenAnimation>();
-                    doTween.DORestartById("scaleBack");
-                    uiManager.HongbaoC.SetActive(true);
-                    DOTweenAnimation doTweenA = uiManager.HongbaoC.GetComponent<DOTweenAnimation>();
-                    doTweenA.DORestartById("scaleOne");
-
-                    //receive or finish
-                    if(jsondata["data"]["result"].ToString().Equals("FINISH")){
-                        uiManager.UITipText(jsondata["data"]["msg"].ToString());
+                        yield break;
                     }
 
+                    if (jsondata["data"]["result"].ToString().Equals("FAIL"))
+                    {
+                        //fail
+                        uiManager.UITipText(jsondata["data"]["msg"].ToString());
+                    }
+                    else if (jsondata["data"]["result"].ToString().Equals("UNCONCERNED"))
+                    {
+                        //请扫码
+                        //receive
+                        string redpackAmout = jsondata["data"]["redpackAmout"].ToString();
+                        uiManager.MoneyTextA.text = "<color=#fad9af>" + redpackAmout + "<size= 28> 元</size></color>";
+                        DOTweenAnimation doTween = uiManager.HongbaoB.GetComponent<DOTweenAnimation>();
+                        doTween.DORestartById("scaleBack");
+                        uiManager.HongbaoA.SetActive(true);
+                        DOTweenAnimation doTweenC = uiManager.HongbaoA.GetComponent<DOTweenAnimation>();
+                        doTweenC.DORestartById("scaleOne");
+                    }
+                    else
+                    {
+                        string redpackAmout = jsondata["data"]["redpackAmout"].ToString();
+                        uiManager.MoneyTextC.text = "<color=#fad9af>" + redpackAmout + "<size= 28> 元</size></color>";
+                        DOTweenAnimation doTween = uiManager.HongbaoB.GetComponent<DOTweenAnimation>();
+                        doTween.DORestartById("scaleBack");
+                        uiManager.HongbaoC.SetActive(true);
+                        DOTweenAnimation doTweenA = uiManager.HongbaoC.GetComponent<DOTweenAnimation>();
+                        doTweenA.DORestartById("scaleOne");
+
+                        //receive or finish
+                        if(jsondata["data"]["result"].ToString().Equals("FINISH")){
+                            uiManager.UITipText(jsondata["data"]["msg"].ToString());
+                        }
+
+                    }
                 }
             }
         }
@@ -130,15 +132,17 @@ public class NetManager : MonoBehaviour
         {
             form.AddField(postArg.Key, postArg.Value);
         }
-        WWW www = new WWW(url, form);
-        yield return www;
-        if (www.error != null)
+        using (WWW www = new WWW(url, form))
         {
-            Debug.Log("error is :"+www.error);
-        }
-        else
-        {
-            Debug.Log("request result :" + www.text);
+            yield return www;
+            if (www.error != null)
+            {
+                Debug.Log("error is :"+www.error);
+            }
+            else
+            {
+                Debug.Log("request result :" + www.text);
+            }
         }
     }
     public void SendCurrVersion(string url)
@@ -147,32 +151,34 @@ public class NetManager : MonoBehaviour
     }
     private IEnumerator CurrVersion(string url)
     {
-        WWW www = new WWW(url);
-        yield return www;
-        if (www.error != null)
+        using (WWW www = new WWW(url))
         {
-            Debug.Log("error is :" + www.error);
-        }
-        else
-        {
-            JsonData jsondata = JsonMapper.ToObject(www.text);
-            if (((IDictionary)jsondata).Contains("data") && jsondata["data"].ToJson().Contains("android") && ((IDictionary)jsondata["data"]).Contains("android"))
+            yield return www;
+            if (www.error != null)
             {
-                string version = jsondata["data"]["android"].ToString();
-
-                // The numbers after the "V" are compared as numbers, so V2.10.0 is newer than V2.3.9.
-                if (new System.Version(StringTable.VERSION.TrimStart('V')).CompareTo(new System.Version(version.TrimStart('V'))) < 0)
-                {
-                    UIManagerController.GetInstance.VersionUpPanel.SetActive(true);
-                }
+                Debug.Log("error is :" + www.error);
             }
-            if (((IDictionary)jsondata).Contains("data") && jsondata["data"].ToJson().Contains("msg") && ((IDictionary)jsondata["data"]).Contains("msg"))
+            else
             {
-                string msg = jsondata["data"]["msg"].ToString();
-                string[] msgs = msg.Split('；');
-                if (msgs != null && msgs.Length > 0)
+                JsonData jsondata = JsonMapper.ToObject(www.text);
+                if (((IDictionary)jsondata).Contains("data") && jsondata["data"].ToJson().Contains("android") && ((IDictionary)jsondata["data"]).Contains("android"))
                 {
-                    StartCoroutine(MsgTip(msgs));
+                    string version = jsondata["data"]["android"].ToString();
+
+                    // The numbers after the "V" are compared as numbers, so V2.10.0 is newer than V2.3.9.
+                    if (new System.Version(StringTable.VERSION.TrimStart('V')).CompareTo(new System.Version(version.TrimStart('V'))) < 0)
+                    {
+                        UIManagerController.GetInstance.VersionUpPanel.SetActive(true);
+                    }
+                }
+                if (((IDictionary)jsondata).Contains("data") && jsondata["data"].ToJson().Contains("msg") && ((IDictionary)jsondata["data"]).Contains("msg"))
+                {
+                    string msg = jsondata["data"]["msg"].ToString();
+                    string[] msgs = msg.Split('；');
+                    if (msgs != null && msgs.Length > 0)
+                    {
+                        StartCoroutine(MsgTip(msgs));
+                    }
                 }
             }
         }

@@ -45,17 +45,23 @@ public class TimerMngr : Singleton<TimerMngr>
         LinkedListNode<Timer> iter = timerList.First;
         while (null != iter)
         {
+            // A callback may destroy its own timer, which takes its node out of the list; the walk
+            // then goes on from the node that followed it.
+            LinkedListNode<Timer> next = iter.Next;
             if (iter.Value.FixedUpdate())
             {
                 LinkedListNode<Timer> temp = iter;
                 // Next is taken before Remove so the walk continues after removal. Timers created
                 // inside a callback are appended and can tick in the same pass.
-                iter = iter.Next;
-                timerList.Remove(temp);
+                iter = iter.List != null ? iter.Next : next;
+                if (temp.List != null)
+                {
+                    timerList.Remove(temp);
+                }
             }
             else
             {
-                iter = iter.Next;
+                iter = iter.List != null ? iter.Next : next;
             }
         }
     }

@@ -33,4 +33,34 @@ public class TimerTests
         Assert.Equal(3, repeated);
         Assert.Equal(0, idle);
     }
+
+    [Fact]
+    public void ACallbackMayDestroyItsOwnTimerAndTheTimersAfterItStillTick()
+    {
+        var mngr = new TimerMngr();
+        Timer once = null, kept = null;
+        int later = 0;
+        once = mngr.Create(() => mngr.Destroy(once));
+        once.Start(0.1f);
+        kept = mngr.Create(() => mngr.Destroy(kept), false);
+        kept.Start(0.1f);
+        mngr.Create(() => later++).Start(0.1f);
+        Tick(mngr, 10);
+        Assert.Equal(1, later);
+    }
+
+    // EventManager, which the timers' users also lean on.
+    [Fact]
+    public void AHandlerMayRemoveItselfOrAddAnotherWhileItsEventIsTriggered()
+    {
+        var calls = new System.Collections.Generic.List<string>();
+        System.Action<string> second = s => calls.Add("second " + s);
+        System.Action<string> first = null;
+        first = s => { calls.Add("first " + s); EventManager<string>.RemoveEvent(EventType.OpenImagePage, first); EventManager<string>.AddEvent(EventType.OpenImagePage, second); };
+        EventManager<string>.AddEvent(EventType.OpenImagePage, first);
+        EventManager<string>.TriggerEvent(EventType.OpenImagePage, "a");
+        EventManager<string>.TriggerEvent(EventType.OpenImagePage, "b");
+        EventManager<string>.RemoveEvent(EventType.OpenImagePage);
+        Assert.Equal(new[] { "first a", "second b" }, calls);
+    }
 }
