@@ -255,6 +255,11 @@ public class BobingUIManager : MonoBehaviour
 		string info = LoadingData.Instance.GetActivityInfo("lottery/" + Actinfo.activityID);
 		JsonData jd = JsonMapper.ToObject(info);
 		string status = (string)jd["status"];
+		if(status!="success")
+		{
+			Debug.LogError("请求数据失败");
+			return;
+		}
 		Lotinfo.PrizeType= (string)jd["data"]["code"];		
 		Lotinfo.msg= (string)jd["data"]["msg"];		
 		Lotinfo.PrizeName= (string)jd["data"]["prizeName"];		
@@ -463,6 +468,11 @@ public class BobingUIManager : MonoBehaviour
 		
 		JsonData jd = JsonMapper.ToObject(info);
 		string status = (string)jd["status"];
+		if(status!="success")
+		{
+			SendUiTips.text="服务器验证不成功，请重新发送";
+			return;
+		}
 		string code = (string)jd["data"]["code"];
 		string msg = (string)jd["data"]["msg"];
 		if(code!="1")

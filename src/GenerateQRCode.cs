@@ -16,6 +16,7 @@ public class GenerateQRCode : MonoBehaviour {
 
 
     RectTransform rec;
+    Image image;
 
 	public static GenerateQRCode GetInstance
     {
@@ -29,11 +30,12 @@ public class GenerateQRCode : MonoBehaviour {
         }
     }
     /// <summary>
-    /// OnInit must run before OnGUI, which reads rec and _texture on every GUI event.
+    /// OnInit must run before OnGUI, which reads rec, image and _texture on every GUI event.
     /// </summary>
     public void OnInit(string content)
     {
         rec = transform as RectTransform;
+        image = GetComponent<Image>();
         _texture = new Texture2D(256, 256);
         this.content = content;
         barcodeRender = new BarcodeReader();
@@ -77,16 +79,22 @@ public class GenerateQRCode : MonoBehaviour {
     void OnGUI()
     {
         // The sprite rect is taken from sizeDelta, so the RectTransform must not be larger than
-        // the 256x256 texture.
-        GetComponent<Image>().sprite = Sprite.Create(_texture, new Rect(0, 0, rec.sizeDelta.x, rec.sizeDelta.y), new Vector2(.5f, .5f));
+        // the 256x256 texture. A sprite is made only once for each texture OnInit makes.
+        if (image.sprite == null || image.sprite.texture != _texture)
+        {
+            image.sprite = Sprite.Create(_texture, new Rect(0, 0, rec.sizeDelta.x, rec.sizeDelta.y), new Vector2(.5f, .5f));
+        }
         // 1.9765625 is 506/256.
         this.gameObject.transform.localScale = new Vector3(1.9765625f, 1.9765625f, 0);
     }
 
     public void Recognition()
     {
-        // Decode reads the pixel array produced by Encode for this same texture.
+        // Decode reads the pixel array produced by Encode for this same texture; a null content
+        // leaves none, and Decode returns null when it reads no code.
+        if (webCameraTextureData == null) return;
         Result result = barcodeRender.Decode(webCameraTextureData, _texture.width, _texture.height);
+        if (result == null) return;
         BarcodeFormat format = result.BarcodeFormat;
         switch (format)
         {

@@ -89,6 +89,15 @@ public class ActivityTests
     }
 
     [Fact]
+    public void FailedLotteryStatusKeepsTheMainPanel()
+    {
+        App app = Run(Roll + "state\n", "app.example/activity/lottery/31", "{\"status\":\"fail\"}");
+        Assert.Contains("GET http://app.example/activity/lottery/31", app.Backend);
+        Assert.Contains("MainUI/BeginBtn", app.After("state"));
+        Assert.DoesNotContain("PrizeTips/", app.After("state"));
+    }
+
+    [Fact]
     public void PhoneNumberNeedsElevenDigitsAndTheBackendsCheck()
     {
         App app = Run(Roll + "press AceBtn\ntype InputText 1380000\npress VerBtn\nshow VerTip\ntype InputText 13800000001\n"
@@ -113,6 +122,15 @@ public class ActivityTests
         string restarted = app.After("wait 1.1");
         Assert.Contains("ReSendBtn/Text: 重新发送(59)", restarted);
         Assert.DoesNotContain("输入超时", restarted);
+    }
+
+    [Fact]
+    public void FailedVerifyStatusShowsTheTipAndNoQr()
+    {
+        App app = Run(ToCodePanel + "type sentContend 1234\npress ConfirmBtn\nshow SendUiTips\nshow QRcode\n",
+            "app.example/activity/verifycode/android/13800000000/1234/77", "{\"status\":\"fail\"}");
+        Assert.Contains("Text: 服务器验证不成功，请重新发送", app.After("show SendUiTips"));
+        Assert.Contains("QRcode inactive", app.After("show QRcode"));
     }
 
     [Fact]
