@@ -35,6 +35,8 @@ public class SharePreviewCanvasManager : MonoBehaviour {
 	private LocalTrackableEventHandler localTrack;
 	private string shareImagePath;
     private Thread athread = null;
+    private JPGEncoder newEncoder;
+    private string dataPath;
 
     /// <summary>
     /// Resets every notice and the preview each time the panel is shown, and raises the mask again
@@ -62,23 +64,20 @@ public class SharePreviewCanvasManager : MonoBehaviour {
     /// </summary>
     void goThread()
     {
-        // Runs on a worker thread started by ShowPreviewPhoto, so the photo must already be loaded
-        // before this method is entered; the encoder reads the texture set there.
-        JPGEncoder newEncoder = new JPGEncoder(photo, 75);
+        // Runs on a worker thread started by ShowPreviewPhoto, which has already read the photo's
+        // pixels into the encoder and the data path on the main thread, as Unity allows them only
+        // there; this thread only encodes and writes the file.
         newEncoder.doEncoding();
         byte[] bytes = newEncoder.GetBytes();
         string imageFileName = DateTime.Now.ToString("dd-MM-yy-hh-mm") + ".png";
         // The file name carries the time only down to the minute, so two saves within the same
         // minute share one path and the later write replaces the earlier file.
-        shareImagePath = Application.persistentDataPath + "/shareImage/" + imageFileName;
+        shareImagePath = dataPath + "/shareImage/" + imageFileName;
         FileInfo file = new FileInfo(shareImagePath);
         // Creates the shareImage folder under persistent data if it is absent; it does nothing
         // when the folder already exists.
         file.Directory.Create();
         File.WriteAllBytes(file.FullName, bytes);
-        // The mask stays up until the compressed copy is on disk, so the share buttons under it
-        // cannot send an image path that does not exist yet.
-        shareImageMask.SetActive(false);
     }
 
     IEnumerator ShowPreviewPhoto()
@@ -107,10 +106,19 @@ public class SharePreviewCanvasManager : MonoBehaviour {
             previewPhoto_Image.sprite = photoPreview;
             previewPhoto_Image.gameObject.SetActive(true);
             bg.SetActive(true);
-            // Compression starts only after the texture exists, because goThread encodes the field
-            // set two lines above.
+            // Compression starts only after the texture exists; its pixels and the data path are
+            // read here, on the main thread, and goThread encodes and writes them.
+            newEncoder = new JPGEncoder(photo, 75);
+            dataPath = Application.persistentDataPath;
             athread = new Thread(goThread);
             athread.Start();
+            // The mask stays up until the compressed copy is on disk, so the share buttons under it
+            // cannot send an image path that does not exist yet.
+            while (athread.IsAlive)
+            {
+                yield return null;
+            }
+            shareImageMask.SetActive(false);
         }
     }
 
@@ -124,7 +132,8 @@ public class SharePreviewCanvasManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Does the same work as goThread but on the main thread, one frame after it is started.
+    /// Does the same work as goThread and ShowPreviewPhoto's lowering of the mask after it, but on
+    /// the main thread, one frame after it is started.
     /// </summary>
     IEnumerator CompressImage()
     {

@@ -42,6 +42,17 @@ public class CaptureTests
     }
 
     [Fact]
+    public void PhotoPageShownAgainCompressesAgainWithEngineCallsOnTheMainThread()
+    {
+        // The engine stand-in, like Unity, lets textures, the data path and SetActive be used on the main thread only.
+        App app = Run("press takePhotoBtn\nuntil shareImageMask inactive\npress sharepreview/CancelBtn\npress takePhotoBtn\n"
+            + "show sharepreview/shareImageMask\nuntil shareImageMask inactive\n");
+        Assert.Contains("shareImageMask active", app.After("show sharepreview/shareImageMask"));
+        Assert.Contains("shareImageMask inactive", app.After("until shareImageMask inactive"));
+        Assert.NotEmpty(Directory.GetFiles(Path.Combine(app.Data, "shareImage")));
+    }
+
+    [Fact]
     public void FailedAndCancelledSharesCountNothingAndCancelReturnsToScanning()
     {
         App app = Run("press takePhotoBtn\nuntil shareImageMask inactive\nshare fail\npress QQFriends\nshow sharepreview/ShareResultAlert_Text\nwait 2\n"

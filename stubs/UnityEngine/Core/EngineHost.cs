@@ -26,6 +26,7 @@ namespace UnityEngine
         internal static AsyncOperation pendingLoad;
         static int backgroundCount;
         static Task backgroundChain = Task.CompletedTask;
+        static Thread mainThread;
 
         public static void Log(string line)
         {
@@ -43,6 +44,7 @@ namespace UnityEngine
         public static void Boot(string dataDir)
         {
             Console.OutputEncoding = new System.Text.UTF8Encoding(false);
+            mainThread = Thread.CurrentThread;
             Application.persistentDataPath = Path.GetFullPath(dataDir);
             Application.temporaryCachePath = Path.Combine(Application.persistentDataPath, "cache");
             Application.dataPath = Path.Combine(Application.persistentDataPath, "app");
@@ -79,6 +81,13 @@ namespace UnityEngine
 
         /// <summary>Runs an action on the main thread at the start of the next frame.</summary>
         public static void Post(Action action) { lock (mainThreadQueue) mainThreadQueue.Enqueue(action); }
+
+        /// <summary>As in Unity, an engine call made from another thread than the main one throws.</summary>
+        internal static void MainThreadOnly(string name)
+        {
+            if (mainThread != null && Thread.CurrentThread != mainThread)
+                throw new UnityException(name + " can only be called from the main thread.");
+        }
 
         internal static void Register(GameObject go) { if (!go.isAsset) objects.Add(go); }
         internal static List<GameObject> SceneObjects() { return objects.Where(g => !g.destroyed).ToList(); }

@@ -50,6 +50,7 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
+            EngineHost.MainThreadOnly("SetActive");
             if (active == value) return;
             active = value;
             EngineHost.Sync(this);

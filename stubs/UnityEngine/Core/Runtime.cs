@@ -10,6 +10,11 @@ namespace UnityEngine
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
     public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
 
+    public class UnityException : SystemException
+    {
+        public UnityException(string message) : base(message) { }
+    }
+
     public static class Time
     {
         public static float fixedDeltaTime = 0.02f;
@@ -35,7 +40,12 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static string persistentDataPath { get; internal set; } = Path.GetFullPath("data");
+        static string persistentData = Path.GetFullPath("data");
+        public static string persistentDataPath
+        {
+            get { EngineHost.MainThreadOnly("get_persistentDataPath"); return persistentData; }
+            internal set { persistentData = value; }
+        }
         public static string temporaryCachePath { get; internal set; } = Path.GetFullPath("data/cache");
         public static string dataPath { get; internal set; } = Path.GetFullPath("data/app");
         public static string streamingAssetsPath { get; internal set; } = Path.GetFullPath("data/app/StreamingAssets");

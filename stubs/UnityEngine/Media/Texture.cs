@@ -27,13 +27,14 @@ namespace UnityEngine
 
         public Texture2D(int width, int height, TextureFormat format, bool mipmap)
         {
+            EngineHost.MainThreadOnly("Texture2D");
             this.format = format;
             Alloc(width, height);
         }
 
         public TextureFormat format { get; private set; }
-        public override int width { get { return w; } }
-        public override int height { get { return h; } }
+        public override int width { get { EngineHost.MainThreadOnly("get_width"); return w; } }
+        public override int height { get { EngineHost.MainThreadOnly("get_height"); return h; } }
 
         private void Alloc(int width, int height)
         {
@@ -74,11 +75,13 @@ namespace UnityEngine
 
         public Color GetPixel(int x, int y)
         {
+            EngineHost.MainThreadOnly("GetPixel");
             return w == 0 || h == 0 ? new Color(0, 0, 0, 0) : ToColor(pixels[Index(x, y)]);
         }
 
         public void SetPixel(int x, int y, Color color)
         {
+            EngineHost.MainThreadOnly("SetPixel");
             if (x >= 0 && y >= 0 && x < w && y < h)
             {
                 pixels[y * w + x] = ToColor32(color);
@@ -92,6 +95,7 @@ namespace UnityEngine
 
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
         {
+            EngineHost.MainThreadOnly("GetPixels");
             var result = new Color[blockWidth * blockHeight];
             for (int j = 0; j < blockHeight; j++)
             {
@@ -105,6 +109,7 @@ namespace UnityEngine
 
         public Color32[] GetPixels32()
         {
+            EngineHost.MainThreadOnly("GetPixels32");
             return (Color32[])pixels.Clone();
         }
 
@@ -115,6 +120,7 @@ namespace UnityEngine
 
         public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
         {
+            EngineHost.MainThreadOnly("SetPixels");
             if (colors == null || colors.Length < blockWidth * blockHeight)
             {
                 throw new ArgumentException("Texture2D.SetPixels: array size does not match the block");
@@ -130,6 +136,7 @@ namespace UnityEngine
 
         public void SetPixels32(Color32[] colors)
         {
+            EngineHost.MainThreadOnly("SetPixels32");
             if (colors == null || colors.Length != pixels.Length)
             {
                 throw new ArgumentException("Texture2D.SetPixels32: array size must be width*height");
@@ -137,12 +144,13 @@ namespace UnityEngine
             Array.Copy(colors, pixels, pixels.Length);
         }
 
-        public void Apply() { }
+        public void Apply() { EngineHost.MainThreadOnly("Apply"); }
 
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
+        public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { EngineHost.MainThreadOnly("Apply"); }
 
         public bool Resize(int width, int height)
         {
+            EngineHost.MainThreadOnly("Resize");
             Alloc(width, height);
             return true;
         }
@@ -190,6 +198,7 @@ namespace UnityEngine
 
         public byte[] EncodeToPNG()
         {
+            EngineHost.MainThreadOnly("EncodeToPNG");
             bool alpha = format != TextureFormat.RGB24 && format != TextureFormat.RGB565;
             using (var stream = new MemoryStream())
             {
@@ -201,6 +210,7 @@ namespace UnityEngine
 
         public byte[] EncodeToJPG(int quality = 75)
         {
+            EngineHost.MainThreadOnly("EncodeToJPG");
             using (var stream = new MemoryStream())
             {
                 new StbImageWriteSharp.ImageWriter().WriteJpg(Raw(false), w, h, StbImageWriteSharp.ColorComponents.RedGreenBlue, stream, quality);
@@ -211,6 +221,7 @@ namespace UnityEngine
         // PNG, JPEG or GIF (first frame); false and the texture unchanged when the bytes are no image.
         public bool LoadImage(byte[] data)
         {
+            EngineHost.MainThreadOnly("LoadImage");
             StbImageSharp.ImageResult image;
             try
             {
