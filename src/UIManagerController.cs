@@ -649,18 +649,23 @@ public class UIManagerController : MonoBehaviour,IUIRedirectHandler {
         form.headers["version"] = "1.0";
         WWW returnData = new WWW(StringTable.UploadVideoURL, form);
         yield return returnData;
+        // The mask comes down whatever the answer, so a failed upload does not block the page;
+        // without a link from the server the shares send an empty one.
+        ShareVideoPanel.GetComponent<ShareVideoCanvasManager>().SetVideoMask(false);
         if (returnData.error != null)
         {
             Debug.Log(returnData.error);
         }
         else
         {
-            // Expects a JSON body shaped like {"data":{"shareUrl":...,"webFileUrl":...}}. A
-            // different shape throws inside the coroutine.
+            // Expects a JSON body shaped like {"data":{"shareUrl":...,"webFileUrl":...}}. A reply
+            // without "data", such as a failure reply, sets no link.
             JsonData jsondata = JsonMapper.ToObject(returnData.text);
-            ShareVideoPanel.GetComponent<ShareVideoCanvasManager>().SetVideoWebUrl((string)jsondata["data"]["shareUrl"]);
-            string webFileUrl = (string)jsondata["data"]["webFileUrl"];
-            ShareVideoPanel.GetComponent<ShareVideoCanvasManager>().SetVideoMask(false);
+            if (jsondata.ContainsKey("data"))
+            {
+                ShareVideoPanel.GetComponent<ShareVideoCanvasManager>().SetVideoWebUrl((string)jsondata["data"]["shareUrl"]);
+                string webFileUrl = (string)jsondata["data"]["webFileUrl"];
+            }
         }
     }
     /// <summary>

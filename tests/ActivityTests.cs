@@ -16,22 +16,7 @@ public class ActivityTests
     // Runs on the activity content, or on a copy of it where one backend answer (path under the content) is replaced.
     static App Run(string commands, string path = null, string answer = null)
     {
-        string content = "activity";
-        if (path != null)
-        {
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(dir, "tests", "data"))) dir = Path.GetDirectoryName(dir);
-            string source = Path.Combine(dir, "tests", "data", content);
-            content = App.NewData();
-            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-            {
-                string target = content + file.Substring(source.Length);
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target);
-            }
-            File.WriteAllText(Path.Combine(content, path), answer);
-        }
-        return App.Run(content, Launch + commands);
+        return App.Run(path != null ? App.WithAnswer("activity", path, answer) : "activity", Launch + commands);
     }
 
     [Fact]

@@ -20,6 +20,20 @@ public sealed class App
 
     public static string NewData() { return Path.Combine(Path.GetTempPath(), "app-test-" + Guid.NewGuid().ToString("N")); }
 
+    /// <summary>A copy of a content folder where one backend answer (path under the content) is replaced.</summary>
+    public static string WithAnswer(string content, string path, string answer)
+    {
+        string source = Path.Combine(Root(), "tests", "data", content), copy = NewData();
+        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+        {
+            string target = copy + file.Substring(source.Length);
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(file, target);
+        }
+        File.WriteAllText(Path.Combine(copy, path), answer);
+        return copy;
+    }
+
     /// <summary>Runs the commands; a first launch unless data names a folder used before.</summary>
     public static App Run(string content, string commands, string data = null)
     {

@@ -7,9 +7,11 @@ using Xunit;
 // Jobs 13, 14 and 19: photo and video capture with sharing, and the usage statistics, on model content.
 public class CaptureTests
 {
-    static App Run(string commands, string data = null, string sensor = "cap-a")
+    // On the capture content, or on a copy of it where the video upload's answer is replaced.
+    static App Run(string commands, string data = null, string sensor = "cap-a", string uploadAnswer = null)
     {
-        return App.Run("capture", "permission success\nframes 30\npress Yonghuxieyi/AgreeBtn\nsee {\"sensorId\":\"" + sensor + "\"}\nwait 2\n"
+        string content = uploadAnswer != null ? App.WithAnswer("capture", "app.example/api/social/sharedVideo", uploadAnswer) : "capture";
+        return App.Run(content, "permission success\nframes 30\npress Yonghuxieyi/AgreeBtn\nsee {\"sensorId\":\"" + sensor + "\"}\nwait 2\n"
             + commands, data);
     }
 
@@ -89,6 +91,15 @@ public class CaptureTests
         Assert.Contains("panels: scanning\n", app.After("press sharevideo/CancelBtn"));
         // Both pages shown: a photo shared after the video page is still the photo page's share.
         Assert.Contains("operateType=PHOTO_SHARE&channel=QQ&", app.Backend);
+    }
+
+    [Fact]
+    public void VideoPageIsUsableWhenTheUploadAnswersAFailure()
+    {
+        App app = Run("press takeVideoStartBtn\nwait 4.5\npress takeVideoStopBtn\nframes 5\nshow sharevideo/maskImage\nshow sharevideo/PlayBtn",
+            uploadAnswer: "{\"status\":\"fail\"}");
+        Assert.Contains("maskImage inactive", app.After("show sharevideo/maskImage"));
+        Assert.Contains("PlayBtn active", app.After("show sharevideo/PlayBtn"));
     }
 
     [Fact]
