@@ -635,9 +635,13 @@ public class UIManagerController : MonoBehaviour,IUIRedirectHandler {
         Debug.Log(videoPath);
         WWW videoData = new WWW(videoPath);
         yield return videoData;
+        // A recording that cannot be read is not uploaded; the mask comes down as after a failed
+        // upload.
         if (videoData.error != null)
         {
             Debug.Log(videoData.error);
+            ShareVideoPanel.GetComponent<ShareVideoCanvasManager>().SetVideoMask(false);
+            yield break;
         }
         byte[] videBytes = videoData.bytes;
         WWWForm form = new WWWForm();
