@@ -321,10 +321,13 @@ public class SharePreviewCanvasManager : MonoBehaviour {
         form.AddField("social", "qq");
         form.AddField("sharedFile", "png");
         form.headers["Content-Type"] = "multipart/form-data";
-        form.headers["version"] = "1.0";
         form.AddBinaryData("sharedFile", bytes, "ShareImageToQQ.png", "image/png");
+        // form.headers hands out a new copy on each read, already naming multipart/form-data with
+        // the form's boundary; the version header goes into one copy that the request sends.
+        Dictionary<string, string> headers = form.headers;
+        headers["version"] = "1.0";
 
-        WWW ImageUrl = new WWW(requestUrl, form);
+        WWW ImageUrl = new WWW(requestUrl, form.data, headers);
         yield return ImageUrl;
         if (ImageUrl.error != null)
         {

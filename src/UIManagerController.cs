@@ -650,8 +650,11 @@ public class UIManagerController : MonoBehaviour,IUIRedirectHandler {
         form.AddField("osType", bIOS == true ? "ios" : "android");
         form.AddBinaryData("videoFile", videBytes, "shareVideo.mp4", "video/mp4");
         form.headers["Content-Type"] = "multipart/form-data";
-        form.headers["version"] = "1.0";
-        WWW returnData = new WWW(StringTable.UploadVideoURL, form);
+        // form.headers hands out a new copy on each read, already naming multipart/form-data with
+        // the form's boundary; the version header goes into one copy that the request sends.
+        Dictionary<string, string> headers = form.headers;
+        headers["version"] = "1.0";
+        WWW returnData = new WWW(StringTable.UploadVideoURL, form.data, headers);
         yield return returnData;
         // The mask comes down whatever the answer, so a failed upload does not block the page;
         // without a link from the server the shares send an empty one.
