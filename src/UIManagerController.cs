@@ -478,9 +478,12 @@ public class UIManagerController : MonoBehaviour,IUIRedirectHandler {
         ShareVideoPanel.GetComponent<ShareVideoCanvasManager>().Init();
         float delayTime = 0.5f;
         // Recording starts 0.5 s after the tap, and the thumbnail is taken 2 s after that. bRecord
-        // is set in the same callback, so the countdown does not include the delay.
+        // is set in the same callback, so the countdown does not include the delay. A stop tapped
+        // within the delay has hidden the stop button, and then recording does not start.
         Singleton<TimerMngr>.Instance.Create(() =>
         {
+            if (!takeVideoStopBtn.activeSelf)
+                return;
             bRecord = true;
             Everyplay.StartRecording();
             Singleton<TimerMngr>.Instance.Create(() => {
