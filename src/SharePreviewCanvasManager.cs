@@ -97,7 +97,15 @@ public class SharePreviewCanvasManager : MonoBehaviour {
         }
         else
         {
+            // The previous showing's texture and sprite are released before this one's are made;
+            // the load is disposed once its texture is taken.
+            if (photo != null)
+            {
+                Destroy(previewPhoto_Image.sprite);
+                Destroy(photo);
+            }
             photo = previewPhoto.texture;
+            previewPhoto.Dispose();
             // Pivot at the bottom-left corner and a rectangle covering the whole texture, so the
             // full photo is shown without cropping.
             Sprite photoPreview = Sprite.Create(photo, new Rect(0, 0, photo.width, photo.height), new Vector2(0f, 0f));
