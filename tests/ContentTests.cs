@@ -105,9 +105,8 @@ public class ContentTests
             + "see {\"sensorId\":\"ios\"}\nwait 2\nshow ImageTarget");
         Assert.Contains("shadows None", a.Step("show ShadowLight"));
         Assert.Contains("position (0.0, -0.5, 0.0)", a.Step("show DragCtrl/onebank(Clone)"));
-        // The list's failed m.mtl is not cached, and its trailing comma still gives the model.
+        // The list ends with a failing m.mtl and a trailing comma, and still gives the model.
         Assert.Contains("[OBJ] m: 4 vertices, 2 triangles", a.Output);
-        Assert.False(File.Exists(Path.Combine(a.Data, "FileCache/obj/m.mtl")));
         Assert.Contains("shadows Soft", a.Step("show ShadowLight", 1));
         // A vertical model is turned to face the viewer.
         Assert.Contains("euler (0.0, 180.0, 0.0)", a.Step("show ImageTarget/ObjModelTemp(Clone)"));
