@@ -48,16 +48,13 @@ public class TimerMngr : Singleton<TimerMngr>
             // A callback may destroy its own timer, which takes its node out of the list; the walk
             // then goes on from the node that followed it.
             LinkedListNode<Timer> next = iter.Next;
-            if (iter.Value.FixedUpdate())
+            if (iter.Value.FixedUpdate() && iter.List != null)
             {
                 LinkedListNode<Timer> temp = iter;
                 // Next is taken before Remove so the walk continues after removal. Timers created
                 // inside a callback are appended and can tick in the same pass.
-                iter = iter.List != null ? iter.Next : next;
-                if (temp.List != null)
-                {
-                    timerList.Remove(temp);
-                }
+                iter = iter.Next;
+                timerList.Remove(temp);
             }
             else
             {
