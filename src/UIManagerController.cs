@@ -116,7 +116,7 @@ public class UIManagerController : MonoBehaviour,IUIRedirectHandler {
     private int videoLoadTimer;
     private const int RECORD_MAX_TIME = 10;
     private const int RECORD_MIN_TIME = 3;
-    private float timer = 10f;
+    private float timer = RECORD_MAX_TIME;
     private float timers;
     private bool bEnable = true;
     ShareSDK ssdk;
@@ -514,7 +514,7 @@ public class UIManagerController : MonoBehaviour,IUIRedirectHandler {
         //判断是否需要允许录像
         RecordSupportEnableVideoButton(true);
         //判断开始到结束时间~~太短，提示录制时间不足
-        if (currentTimer < 3f) {
+        if (currentTimer < RECORD_MIN_TIME) {
             TipsText.text = "录屏时间需大于3s";
             TipsText.gameObject.SetActive(true);
             currentTimer = 0;
