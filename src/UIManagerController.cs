@@ -164,8 +164,8 @@ public class UIManagerController : MonoBehaviour,IUIRedirectHandler {
     {
         // A stored 1 means the user agreed earlier. A missing key reads as 0, so the agreement
         // shows on first launch.
-        int DataCache = PlayerPrefs.GetInt("Yonghuxieyi", 0);
-        if (DataCache == 1)
+        int agreed = PlayerPrefs.GetInt("Yonghuxieyi", 0);
+        if (agreed == 1)
         {
             Yonghuxieyi.SetActive(false);
         }
@@ -278,8 +278,8 @@ public class UIManagerController : MonoBehaviour,IUIRedirectHandler {
         FileInfo fileInfo = new FileInfo(filePath);
         fileInfo.Directory.Create();
         string currentVersion = "Application version is " + Application.version;
-        byte[] goal = System.Text.Encoding.Default.GetBytes(currentVersion);
-        File.WriteAllBytes(fileInfo.FullName, goal);
+        byte[] versionBytes = System.Text.Encoding.Default.GetBytes(currentVersion);
+        File.WriteAllBytes(fileInfo.FullName, versionBytes);
     }
     /// <summary>
     /// Only these eight panels take part in routing and in LastCanvas tracking. The other panels
@@ -692,8 +692,8 @@ public class UIManagerController : MonoBehaviour,IUIRedirectHandler {
     {
         // GetComponentsInChildren without includeInactive returns only active canvases. The named
         // window and the two GIF canvases are always left open.
-        Canvas[] parent = GetComponentsInChildren<Canvas>();
-        foreach (Canvas child in parent)
+        Canvas[] canvases = GetComponentsInChildren<Canvas>();
+        foreach (Canvas child in canvases)
         {
             if (child.name == windowName || child.name == "Gif_Panel" || child.name == "RawImage")
             {
@@ -856,9 +856,9 @@ public class UIManagerController : MonoBehaviour,IUIRedirectHandler {
     public void DestroyGameObject() {
         // Unity returns an empty array, not null, when nothing has the tag, so a scan time is
         // recorded only when a target exists.
-        GameObject[] allChild = GameObject.FindGameObjectsWithTag("ImageTarget");
-        if (allChild.Length > 0) {
-            foreach (GameObject go in allChild) {
+        GameObject[] targets = GameObject.FindGameObjectsWithTag("ImageTarget");
+        if (targets.Length > 0) {
+            foreach (GameObject go in targets) {
                 Destroy(go);
             }
             ShareDataManager shareData = new ShareDataManager();
@@ -1007,11 +1007,11 @@ public class UIManagerController : MonoBehaviour,IUIRedirectHandler {
     {
         // Looks up the drag controller under the main camera and resets the model only if
         // ModelInteraction is attached.
-        Transform trans = Camera.main.transform.FindChild("Position/DragCtrl");
-        ModelInteraction main = trans.GetComponent<ModelInteraction>();
-        if (main != null)
+        Transform dragCtrl = Camera.main.transform.FindChild("Position/DragCtrl");
+        ModelInteraction interaction = dragCtrl.GetComponent<ModelInteraction>();
+        if (interaction != null)
         {
-            main.ResetObj();
+            interaction.ResetObj();
         }
     }
     //视频录制倒计时
