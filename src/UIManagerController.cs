@@ -633,8 +633,7 @@ public class UIManagerController : MonoBehaviour,IUIRedirectHandler {
         //视频
         ShareVideoPanel.GetComponent<ShareVideoCanvasManager>().SetVideoMask(true);
         ShareVideoPanel.GetComponent<ShareVideoCanvasManager>().SetUpTipText("正在合成视频");
-        string videoPath = string.Empty;
-        videoPath = EveryPlayVideoPath.GetVideoPath(true);
+        string videoPath = EveryPlayVideoPath.GetVideoPath(true);
         Debug.Log(videoPath);
         WWW videoData = new WWW(videoPath);
         yield return videoData;
@@ -902,9 +901,8 @@ public class UIManagerController : MonoBehaviour,IUIRedirectHandler {
     /// 返回文件大小
     /// </summary>
     string GetFileSize(string FilePath) {
-        int FileSize = 0;
         string trueSize = string.Empty;
-        FileSize = GetAllFileSize(FilePath);
+        int FileSize = GetAllFileSize(FilePath);
         // Examples: 512 gives "512B", 1536 gives "1.5KB", and 3145728 gives "3.00M".
         if (FileSize < 1024) {
             trueSize = string.Format("{0:N0}", FileSize) + "B";
@@ -1144,8 +1142,7 @@ public class UIManagerController : MonoBehaviour,IUIRedirectHandler {
         {
             print("get user info result :");
             print(MiniJSON.jsonEncode(result));
-            string os = null;
-            os = "ANDROID";
+            string os = "ANDROID";
             // The OS is always sent as "ANDROID". The openid, city, nickname and unionid values
             // are cast directly from the result table.
             NetManager.instance.SendWechatUserInfo(StringTable.WechatRedPackURL,StringTable.Wechat_RedPack_ActivityId, (string)result["openid"],
