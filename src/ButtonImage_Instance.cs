@@ -24,10 +24,10 @@ public class ButtonImage_Instance : MonoBehaviour
                 //机位和点的检测射线
                 if (Physics.Raycast(r, out hit, Mathf.Infinity))
                 {
-                    Transform obj = hit.transform;
+                    Transform hitTransform = hit.transform;
                     // Matched on the hit object's own name; the index sent is its number minus
                     // one.
-                    switch (obj.name) //点到哪个点
+                    switch (hitTransform.name) //点到哪个点
                     {
                         case "hudie01":
                             {

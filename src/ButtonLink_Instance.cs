@@ -17,11 +17,11 @@ public class ButtonLink_Instance : MonoBehaviour
                 //机位和点的检测射线
                 if (Physics.Raycast(r, out hit, Mathf.Infinity))
                 {
-                    Transform obj = hit.transform;
-                    Debug.LogError(obj.parent.name);
+                    Transform hitTransform = hit.transform;
+                    Debug.LogError(hitTransform.parent.name);
                     string link =string.Empty;
                     // Any other parent name only logs.
-                    switch (obj.parent.name) //点到哪个点
+                    switch (hitTransform.parent.name) //点到哪个点
                     {
                         case "button0":
                             {
