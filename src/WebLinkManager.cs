@@ -37,13 +37,13 @@ public class WebLinkManager : MonoBehaviour
              if(target==null){
                   return ;
              }
-            Transform child0=target.transform.FindChild("video");
-               if(child0==null){
+            Transform video=target.transform.FindChild("video");
+               if(video==null){
                       return ;
                   }
-               VideoPlaybackBehaviour m=child0.GetComponent<VideoPlaybackBehaviour>();
-                if (m!=null && m.CurrentState==VideoPlayerHelper.MediaState.PLAYING){
-                 m.VideoPlayer.Pause();
+               VideoPlaybackBehaviour videoBehaviour=video.GetComponent<VideoPlaybackBehaviour>();
+                if (videoBehaviour!=null && videoBehaviour.CurrentState==VideoPlayerHelper.MediaState.PLAYING){
+                 videoBehaviour.VideoPlayer.Pause();
                  pausedVideo = true;
             }
          }
@@ -60,13 +60,13 @@ public class WebLinkManager : MonoBehaviour
              if(target==null){
                   return ;
               }
-             Transform child0=target.transform.FindChild("video");
-               if(child0==null){
+             Transform video=target.transform.FindChild("video");
+               if(video==null){
                       return ;
                   }
-             VideoPlaybackBehaviour m=child0.GetComponent<VideoPlaybackBehaviour>();
-               if(m!=null && pausedVideo){
-                  m.VideoPlayer.Play(false,m.VideoPlayer.GetCurrentPosition());
+             VideoPlaybackBehaviour videoBehaviour=video.GetComponent<VideoPlaybackBehaviour>();
+               if(videoBehaviour!=null && pausedVideo){
+                  videoBehaviour.VideoPlayer.Play(false,videoBehaviour.VideoPlayer.GetCurrentPosition());
             }
          }
      }
