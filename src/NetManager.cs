@@ -95,8 +95,8 @@ public class NetManager : MonoBehaviour
                         DOTweenAnimation doTween = uiManager.HongbaoB.GetComponent<DOTweenAnimation>();
                         doTween.DORestartById("scaleBack");
                         uiManager.HongbaoA.SetActive(true);
-                        DOTweenAnimation doTweenC = uiManager.HongbaoA.GetComponent<DOTweenAnimation>();
-                        doTweenC.DORestartById("scaleOne");
+                        DOTweenAnimation doTweenA = uiManager.HongbaoA.GetComponent<DOTweenAnimation>();
+                        doTweenA.DORestartById("scaleOne");
                     }
                     else
                     {
@@ -105,8 +105,8 @@ public class NetManager : MonoBehaviour
                         DOTweenAnimation doTween = uiManager.HongbaoB.GetComponent<DOTweenAnimation>();
                         doTween.DORestartById("scaleBack");
                         uiManager.HongbaoC.SetActive(true);
-                        DOTweenAnimation doTweenA = uiManager.HongbaoC.GetComponent<DOTweenAnimation>();
-                        doTweenA.DORestartById("scaleOne");
+                        DOTweenAnimation doTweenC = uiManager.HongbaoC.GetComponent<DOTweenAnimation>();
+                        doTweenC.DORestartById("scaleOne");
 
                         //receive or finish
                         if(jsondata["data"]["result"].ToString().Equals("FINISH")){
