@@ -526,7 +526,7 @@ public class SharePreviewCanvasManager : MonoBehaviour {
         {
 
             StartCoroutine(ShareAlert(2, "分享成功"));
-            ShareDataManager ShareData = new ShareDataManager();
+            ShareDataManager manager = new ShareDataManager();
             // Local counts are kept per project and per calendar day in year-month-day form, for
             // example 2 successful QQ shares on one day add up under one date key.
             String currentDate = DateTime.Now.ToString("yyyy-MM-dd");
@@ -537,27 +537,27 @@ public class SharePreviewCanvasManager : MonoBehaviour {
             {
 
                 case PlatformType.QQ:
-                    ShareData.addQQShareTimes(StringTable.ScanningProjectID, currentDate);
+                    manager.addQQShareTimes(StringTable.ScanningProjectID, currentDate);
                     NetManager.instance.SendShareCount(StringTable.BaseURL + "operLog", StringTable.ScanningProjectID, "PHOTO_SHARE", "QQ", string.Empty); //发送分享
                     break;
 
                 case PlatformType.QZone:
-                    ShareData.addQZoneShareTimes(StringTable.ScanningProjectID, currentDate);
+                    manager.addQZoneShareTimes(StringTable.ScanningProjectID, currentDate);
                     NetManager.instance.SendShareCount(StringTable.BaseURL + "operLog", StringTable.ScanningProjectID, "PHOTO_SHARE", "QZONE", string.Empty); //发送分享
                     break;
 
                 case PlatformType.SinaWeibo:
-                    ShareData.addSinaWeiboTimes(StringTable.ScanningProjectID, currentDate);
+                    manager.addSinaWeiboTimes(StringTable.ScanningProjectID, currentDate);
                     NetManager.instance.SendShareCount(StringTable.BaseURL + "operLog", StringTable.ScanningProjectID, "PHOTO_SHARE", "WEIBO", string.Empty); //发送分享
                     break;
 
                 case PlatformType.WeChat:
-                    ShareData.addWeChatSessionShareTimes(StringTable.ScanningProjectID, currentDate);
+                    manager.addWeChatSessionShareTimes(StringTable.ScanningProjectID, currentDate);
                     NetManager.instance.SendShareCount(StringTable.BaseURL + "operLog", StringTable.ScanningProjectID, "PHOTO_SHARE", "WECHAT", string.Empty); //发送分享
                     break;
 
                 case PlatformType.WeChatMoments:
-                    ShareData.addWeChatMomentShareTimes(StringTable.ScanningProjectID, currentDate);
+                    manager.addWeChatMomentShareTimes(StringTable.ScanningProjectID, currentDate);
                     NetManager.instance.SendShareCount(StringTable.BaseURL + "operLog", StringTable.ScanningProjectID, "PHOTO_SHARE", "WECHAT_MON", string.Empty); //发送分享
                     break;
 
