@@ -34,7 +34,7 @@ public class SharePreviewCanvasManager : MonoBehaviour {
 	private ShareSDK ssdk;
 	private LocalTrackableEventHandler localTrack;
 	private string shareImagePath;
-    private Thread athread = null;
+    private Thread compressThread = null;
     private JPGEncoder newEncoder;
     private string dataPath;
 
@@ -118,11 +118,11 @@ public class SharePreviewCanvasManager : MonoBehaviour {
             // read here, on the main thread, and goThread encodes and writes them.
             newEncoder = new JPGEncoder(photo, 75);
             dataPath = Application.persistentDataPath;
-            athread = new Thread(goThread);
-            athread.Start();
+            compressThread = new Thread(goThread);
+            compressThread.Start();
             // The mask stays up until the compressed copy is on disk, so the share buttons under it
             // cannot send an image path that does not exist yet.
-            while (athread.IsAlive)
+            while (compressThread.IsAlive)
             {
                 yield return null;
             }
@@ -133,9 +133,9 @@ public class SharePreviewCanvasManager : MonoBehaviour {
     public void OnDisable()
     {
         // Stops the compression thread if the panel is hidden before it finishes.
-        if (athread!= null)
+        if (compressThread!= null)
         {
-            athread.Abort();
+            compressThread.Abort();
         }
     }
 
