@@ -156,9 +156,9 @@ public class ShareVideoCanvasManager : MonoBehaviour
         {
             // Looked up by name rather than tag, so the object tagged ImageTarget must also be
             // named "ImageTarget".
-            ModelTempBehaviour _tmpModel = GameObject.Find("ImageTarget").GetComponent<ModelTempBehaviour>();
-            _tmpModel.StopAnimationAndSound();
-            _tmpModel.PlayAnimationAndSoundOnlyStar();
+            ModelTempBehaviour modelBehaviour = GameObject.Find("ImageTarget").GetComponent<ModelTempBehaviour>();
+            modelBehaviour.StopAnimationAndSound();
+            modelBehaviour.PlayAnimationAndSoundOnlyStar();
 
             UIManagerController.GetInstance.RecordSupportEnableVideoButton(bEnable);
             UIManagerController.GetInstance.restartRecoBtn.SetActive(true);
