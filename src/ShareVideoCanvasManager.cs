@@ -143,11 +143,9 @@ public class ShareVideoCanvasManager : MonoBehaviour
         // Stops at the first enabled renderer; a target with no renderers counts as not visible.
         foreach (Renderer r in rens)
         {
-            bool b = r.enabled;
-
-            if (b)
+            if (r.enabled)
             {
-                bEnable = b;
+                bEnable = true;
                 break;
             }
         }
