@@ -27,30 +27,30 @@ public class ShareDataManager
 		/// </summary>
 		private void addKey (string key)
 		{
-				Debug.Log ("add date key 1: " + key.ToString ());
+				Debug.Log ("add date key 1: " + key);
 				if (File.Exists (filePath)) {
 						SaveData saveData = SaveData.Load (filePath);
 						ArrayList keys = saveData.GetValue<ArrayList> (keyCollectionKey);
 						// An empty key list is replaced by a new save object that holds only this
 						// key.
 						if (keys.Count <= 0) {
-								Debug.Log ("add date key 2: " + key.ToString ());
+								Debug.Log ("add date key 2: " + key);
 								saveData = new SaveData (fileName);
 								ArrayList list = new ArrayList ();
 								list.Add (key);
 								saveData [keyCollectionKey] = list;
 								saveData.Save ();
 						} else {
-								Debug.Log ("add date key 3: " + key.ToString ());
+								Debug.Log ("add date key 3: " + key);
 								if (!keys.Contains (key)) {
-										Debug.Log ("add date key 4: " + key.ToString ());
+										Debug.Log ("add date key 4: " + key);
 										keys.Add (key);
 										saveData [keyCollectionKey] = keys;
 										saveData.Save ();
 								}
 						}
 				} else {
-						Debug.Log ("add date key 5: " + key.ToString ());
+						Debug.Log ("add date key 5: " + key);
 						SaveData saveData = new SaveData (fileName);
 						ArrayList list = new ArrayList ();
 						list.Add (key);
