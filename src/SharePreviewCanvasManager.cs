@@ -406,11 +406,11 @@ public class SharePreviewCanvasManager : MonoBehaviour {
 
 
     //分享提示
-    private void ShareingAlert(string Str)
+    private void ShareingAlert(string message)
     {
         ShareingAlert_background.enabled = true;
         Shareing_AlertText.enabled = true;
-        Shareing_AlertText.text = Str;
+        Shareing_AlertText.text = message;
     }
 
     /// <summary>

@@ -311,11 +311,11 @@ public class ShareVideoCanvasManager : MonoBehaviour
         return content;
     }
 
-    private void ShareingAlert(string Str)
+    private void ShareingAlert(string message)
     {
         ShareingAlert_background.enabled = true;
         Shareing_AlertText.enabled = true;
-        Shareing_AlertText.text = Str;
+        Shareing_AlertText.text = message;
     }
 
     /// <summary>
