@@ -73,7 +73,7 @@ public class BobingUIManager : MonoBehaviour
 	private List<MeshRenderer> _Meshlist ;
 	private Texture2D[] _LoadMeshRes;
 	private ActivityInfo Actinfo;
-	private bool IsSceenSuccess;
+	private bool isScreenshotSaved;
 	private BoBingLottery Lotinfo;
 	/// <summary>
 	/// Any status other than "success" returns early. In that case no button listener is wired and
@@ -204,12 +204,12 @@ public class BobingUIManager : MonoBehaviour
 	private void OnCloseCurPanel()
 	{
 		if(curGameObject == MainUIObj) return;
-		if(curGameObject == QRcodeObj && !IsSceenSuccess)
+		if(curGameObject == QRcodeObj && !isScreenshotSaved)
 		{
 			ScreenShot();
 		}else{
 			curGameObject.SetActive(false);
-			Temptime = 60;
+			secondsLeft = 60;
 			SendUiTips.text = string.Empty;
 			VerTip.text = string.Empty;
 		}
@@ -403,15 +403,15 @@ public class BobingUIManager : MonoBehaviour
 	{
 		ReSendBtn.interactable = false;
 		SendUiTips.text = string.Empty;
-		Temptime = 60;
+		secondsLeft = 60;
 		isNeedTime = true;
 		SMSSDKIns.instance.SendMessageCode(Lotinfo.UserPhoneNum.ToString(),"86",cn.SMSSDK.Unity.CodeType.SpeechCode);
 	}
 	/// <summary>
-	/// time gathers seconds since the last tick, and Temptime holds the seconds left.
+	/// time gathers seconds since the last tick, and secondsLeft holds the seconds left.
 	/// </summary>
 	float time;
-	int Temptime = 60;
+	int secondsLeft = 60;
 	void Update()
 	{//倒计时
 		// Counts only while the SMS panel is active, so closing it pauses the countdown. Any
@@ -420,12 +420,12 @@ public class BobingUIManager : MonoBehaviour
 		if(isNeedTime && SendMessageUIObj.activeSelf)
 		{
 			time += Time.deltaTime;
-			if(time >= 1 && Temptime > 0)
+			if(time >= 1 && secondsLeft > 0)
 			{
-				Temptime--;
-				TimeCtrlText.text = "重新发送(" + Temptime + ")";
+				secondsLeft--;
+				TimeCtrlText.text = "重新发送(" + secondsLeft + ")";
 				time = 0;
-				if(Temptime == 0)
+				if(secondsLeft == 0)
 				{
 					SendUiTips.gameObject.SetActive(true);
 					SendUiTips.text = "输入超时，请重新发送";
@@ -442,7 +442,7 @@ public class BobingUIManager : MonoBehaviour
 	void OnSendBackBtnClick()
 	{
 		curGameObject.SetActive(false);
-		Temptime = 60;
+		secondsLeft = 60;
 		SendUiTips.text = string.Empty;
 		VerTip.text = string.Empty;
 		VerUIObj.SetActive(true);
@@ -494,8 +494,8 @@ public class BobingUIManager : MonoBehaviour
 		QRSuccess.SetActive(false);
 		QRCloseBtnText.text = "截图";
 		// False makes the next close press take the screenshot instead of closing.
-		IsSceenSuccess = false;
-		Temptime = 60;
+		isScreenshotSaved = false;
+		secondsLeft = 60;
 		SendUiTips.text = string.Empty;
 	}
 	#region 接收截图完成后消息
@@ -506,7 +506,7 @@ public class BobingUIManager : MonoBehaviour
 		MainUIObj.SetActive(true);
 		QRSuccess.SetActive(true);
 		QRScene.SetActive(false);
-		IsSceenSuccess = true;
+		isScreenshotSaved = true;
 		QRCloseBtnText.text = "继续";
 	}
 	#endregion
