@@ -69,9 +69,9 @@ public class BobingUIManager : MonoBehaviour
 	public Text TopText;
 
 	public List<GameObject> _Objlist = new List<GameObject>();
-	private List<int> _IntList = new List<int>();
+	private List<int> _PointList = new List<int>();
 	private List<MeshRenderer> _Meshlist ;
-	private Texture2D[] _LoadMeshRes;
+	private Texture2D[] _FaceTextures;
 	private ActivityInfo Actinfo;
 	private bool isScreenshotSaved;
 	private BoBingLottery Lotinfo;
@@ -152,7 +152,7 @@ public class BobingUIManager : MonoBehaviour
 		backBtn.onClick.AddListener(OnBackBobingUI);
 
 		// Indexed by pip value minus one in OnBeginGame, so a roll of 1 uses element 0.
-		_LoadMeshRes = Resources.LoadAll<Texture2D>("Texture/Bobing");
+		_FaceTextures = Resources.LoadAll<Texture2D>("Texture/Bobing");
 		if(_Meshlist!=null)
 		{
 			_Meshlist.Clear();
@@ -251,7 +251,7 @@ public class BobingUIManager : MonoBehaviour
 	//获取筛子点数
 	private void OnBeginGame()
 	{
-		_IntList.Clear ();
+		_PointList.Clear ();
 		string info = LoadingData.Instance.GetActivityInfo("lottery/" + Actinfo.activityID);
 		JsonData jd = JsonMapper.ToObject(info);
 		string status = (string)jd["status"];
@@ -269,12 +269,12 @@ public class BobingUIManager : MonoBehaviour
 		for (int i = 0; i < Lotinfo.BoBingNum.Length; i++) 
 		{
 			int j = int.Parse(Lotinfo.BoBingNum[i].ToString());
-			_IntList.Add(j);
+			_PointList.Add(j);
 		}
 		for (int i = 0; i < _Meshlist.Count; i++) 
 		{
 			_Meshlist[i].enabled = true; 
-			_Meshlist[i].materials[0].mainTexture = _LoadMeshRes[_IntList[i]-1];
+			_Meshlist[i].materials[0].mainTexture = _FaceTextures[_PointList[i]-1];
 		}
 		// Blocks input through the 4-second roll, and OnSleep hides it again.
 		BanPanel.SetActive (true);
