@@ -268,8 +268,7 @@ public class BobingUIManager : MonoBehaviour
 		Lotinfo.BoBingNum = (string)jd["data"]["point"];
 		for (int i = 0; i < Lotinfo.BoBingNum.Length; i++) 
 		{
-			int j = int.Parse(Lotinfo.BoBingNum[i].ToString());
-			_PointList.Add(j);
+			_PointList.Add(int.Parse(Lotinfo.BoBingNum[i].ToString()));
 		}
 		for (int i = 0; i < _Meshlist.Count; i++) 
 		{
