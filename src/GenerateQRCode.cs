@@ -11,8 +11,8 @@ public class GenerateQRCode : MonoBehaviour {
     private static GenerateQRCode instance;
 	public Texture2D _texture;
     public string content;
-    Color32[] webCameraTextureData;
-    BarcodeReader barcodeRender;
+    Color32[] qrPixels;
+    BarcodeReader barcodeReader;
 
 
     RectTransform rec;
@@ -38,25 +38,25 @@ public class GenerateQRCode : MonoBehaviour {
         image = GetComponent<Image>();
         _texture = new Texture2D(256, 256);
         this.content = content;
-        barcodeRender = new BarcodeReader();
-        Gennereimages();
-        // Recognition reads webCameraTextureData, so it has to follow Gennereimages.
+        barcodeReader = new BarcodeReader();
+        GenerateImage();
+        // Recognition reads qrPixels, so it has to follow GenerateImage.
         Recognition();
     }
 
-	void Gennereimages()
+	void GenerateImage()
 	{
 		///如果content不为空则返回Color32数组（数据流）数组渲染至Texture2D
 		switch (content)
 		{
-			// A null content leaves the texture blank and webCameraTextureData unset.
+			// A null content leaves the texture blank and qrPixels unset.
 			case null:
 				break;
 			default:
-                    Color32[] array = Encode(content, _texture.width, _texture.height);
-					_texture.SetPixels32(array);
+                    Color32[] pixels = Encode(content, _texture.width, _texture.height);
+					_texture.SetPixels32(pixels);
 					_texture.Apply();
-                    webCameraTextureData = array;
+                    qrPixels = pixels;
 				break;
 		}
 	}
@@ -92,8 +92,8 @@ public class GenerateQRCode : MonoBehaviour {
     {
         // Decode reads the pixel array produced by Encode for this same texture; a null content
         // leaves none, and Decode returns null when it reads no code.
-        if (webCameraTextureData == null) return;
-        Result result = barcodeRender.Decode(webCameraTextureData, _texture.width, _texture.height);
+        if (qrPixels == null) return;
+        Result result = barcodeReader.Decode(qrPixels, _texture.width, _texture.height);
         if (result == null) return;
         BarcodeFormat format = result.BarcodeFormat;
         switch (format)
