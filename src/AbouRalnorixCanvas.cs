@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class AbouRalnorixCanvas : MonoBehaviour {
     public UniWebView FeedbackView;
-    WebView FAQView;
+    WebView webView;
     // Use this for initialization
     void Start()
     {
@@ -14,9 +14,9 @@ public class AbouRalnorixCanvas : MonoBehaviour {
             FeedbackView = gameObject.AddComponent<UniWebView>();
         }
 
-        if (FAQView == null)
+        if (webView == null)
         {
-            FAQView = new WebView(FeedbackView);
+            webView = new WebView(FeedbackView);
             
         }
 
@@ -33,7 +33,7 @@ public class AbouRalnorixCanvas : MonoBehaviour {
         UIManagerController.GetInstance.backToRalnorixPageBtn.SetActive(true);
         UIManagerController.GetInstance.backToScanningPanelBtn.SetActive(false);
         UIManagerController.GetInstance.aboutYoulindeTopText.text = "版本历史";
-        FAQView.OpenNewWebview(StringTable.VersionWebPage_url, true);
+        webView.OpenNewWebview(StringTable.VersionWebPage_url, true);
 
     }
 
@@ -41,7 +41,7 @@ public class AbouRalnorixCanvas : MonoBehaviour {
         UIManagerController.GetInstance.backToRalnorixPageBtn.SetActive(true);
         UIManagerController.GetInstance.backToScanningPanelBtn.SetActive(false);
         UIManagerController.GetInstance.aboutYoulindeTopText.text = "团队介绍";
-        FAQView.OpenNewWebview(StringTable.TeamWebPage_url, true);
+        webView.OpenNewWebview(StringTable.TeamWebPage_url, true);
     }
 
     public void OnBackToAboutRalnorixPageClick() {
@@ -50,7 +50,7 @@ public class AbouRalnorixCanvas : MonoBehaviour {
         UIManagerController.GetInstance.aboutYoulindeTopText.text = "关于由来";
         // Closing the page must pair with the button swap above; otherwise the header and buttons
         // no longer match what is shown.
-        FAQView.CloseWebView();
+        webView.CloseWebView();
     }
 
     public void OnOpenScanningCanvasClick() {

@@ -1,13 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// The web view component is reused if present; FAQView is created once and reopened on each
+/// The web view component is reused if present; webView is created once and reopened on each
 /// enable.
 /// </summary>
 public class NewFunctionCanvasManager : MonoBehaviour
 {
     public UniWebView FeedbackView;
-    WebView FAQView;
+    WebView webView;
 
     void OnEnable()
     {
@@ -16,17 +16,17 @@ public class NewFunctionCanvasManager : MonoBehaviour
         {
             FeedbackView = gameObject.AddComponent<UniWebView>();
         }
-        if (FAQView == null)
+        if (webView == null)
         {
-            FAQView = new WebView(FeedbackView);
+            webView = new WebView(FeedbackView);
         }
-        FAQView.OpenNewWebview(StringTable.NewFunctionIntroduceWebPage_url, true);
+        webView.OpenNewWebview(StringTable.NewFunctionIntroduceWebPage_url, true);
     }
 
     public void OnBackToScanningCanvasClick()
     {
         // Close the web view before leaving, or it can stay on top of the scanning page.
-        FAQView.CloseWebView();
+        webView.CloseWebView();
         UIManagerController.RedirectToTargetPage(UIManagerController.SCANNING_COMMAND);
     }
 }
