@@ -14,7 +14,7 @@ public class HudieManager : MonoBehaviour
         anim = transform.parent.GetComponentInChildren<Animation>();
 
         EventManager<bool>.AddEvent(EventType.Zhifaguang, CameraZhifaguang);
-        EventManager<bool>.AddEvent(EventType.DeleteHudieButton, DelectHudieButton);
+        EventManager<bool>.AddEvent(EventType.DeleteHudieButton, DeleteHudieButton);
 
         DieYongLight();
 
@@ -73,15 +73,15 @@ public class HudieManager : MonoBehaviour
     }
     private void DieYongLight()
     {
-        CompoundObjectController comComtroller = gameObject.GetComponent<CompoundObjectController>();
+        CompoundObjectController compoundController = gameObject.GetComponent<CompoundObjectController>();
         //如果没有发光组件就添加上
-        if (comComtroller == null)
+        if (compoundController == null)
         {
-            comComtroller = gameObject.AddComponent<CompoundObjectController>();//发光组件
-            comComtroller.flashingDelay = 0f;
-            comComtroller.flashingFrequency = 0.6f;
-            comComtroller.flashingStartColor = new Color32(255, 255, 255, 255);
-            comComtroller.flashingEndColor = new Color32(88,88,88,50);
+            compoundController = gameObject.AddComponent<CompoundObjectController>();//发光组件
+            compoundController.flashingDelay = 0f;
+            compoundController.flashingFrequency = 0.6f;
+            compoundController.flashingStartColor = new Color32(255, 255, 255, 255);
+            compoundController.flashingEndColor = new Color32(88,88,88,50);
         }
     }
 
@@ -128,7 +128,7 @@ public class HudieManager : MonoBehaviour
     }
 
     //顶替模型后删除飞碟按钮
-    private void DelectHudieButton(bool pamar)
+    private void DeleteHudieButton(bool pamar)
     {
         Destroy(myinstanceObject);
 
