@@ -93,8 +93,7 @@ public class HudieManager : MonoBehaviour
         if (button.childCount != 0) return;
 
         //实例化飞碟动画
-        UnityEngine.Object obj = Resources.Load("hudietem");
-        GameObject myObj = obj as GameObject;
+        GameObject myObj = Resources.Load("hudietem") as GameObject;
         myinstanceObject = GameObject.Instantiate(myObj) as GameObject;
         if (button.gameObject.GetComponent<RotationToCamera>() == null && button.gameObject.GetComponent<ButtonImage_Instance>() == null)
         {
