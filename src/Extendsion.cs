@@ -62,22 +62,22 @@ public static class Extendsion {
     {
         // The untouched axes are read back from the stored rotation. They can come back as
         // equivalent but different angles.
-        Vector3 pos = tran.eulerAngles;
-        tran.eulerAngles = new Vector3(rotX, pos.y, pos.z);
+        Vector3 angles = tran.eulerAngles;
+        tran.eulerAngles = new Vector3(rotX, angles.y, angles.z);
         return tran;
     }
 
     public static Transform SetRotY(this Transform tran, int rotY)
     {
-        Vector3 pos = tran.eulerAngles;
-        tran.eulerAngles = new Vector3(pos.x, rotY, pos.z);
+        Vector3 angles = tran.eulerAngles;
+        tran.eulerAngles = new Vector3(angles.x, rotY, angles.z);
         return tran;
     }
 
     public static Transform SetRotZ(this Transform tran, int rotZ)
     {
-        Vector3 pos = tran.eulerAngles;
-        tran.eulerAngles = new Vector3(pos.x, pos.y, rotZ);
+        Vector3 angles = tran.eulerAngles;
+        tran.eulerAngles = new Vector3(angles.x, angles.y, rotZ);
         return tran;
     }
 
