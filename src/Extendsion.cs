@@ -9,24 +9,24 @@ public static class Extendsion {
     /// </summary>
     public static int ToInt(this string str)
     {
-        int id = 0;
-        if (! int.TryParse(str, out id))
+        int value = 0;
+        if (! int.TryParse(str, out value))
         {
             Debug.LogError("string format error!!");
         }
-        return id;
+        return value;
     }
 
     public static float ToFloat(this string str)
     {
-        float id = 0;
+        float value = 0;
         // float.TryParse uses the current culture. "1.5" can fail where a comma is the decimal
         // separator.
-        if (!float.TryParse(str, out id))
+        if (!float.TryParse(str, out value))
         {
             Debug.LogError("string format error!!");
         }
-        return id;
+        return value;
     }
 
     #endregion
