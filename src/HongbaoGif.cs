@@ -10,8 +10,7 @@ public class HongbaoGif : MonoBehaviour {
     {
         Vector3 point = Camera.main.WorldToScreenPoint(UIManagerController.GetInstance.HongbaoGif.transform.position);
         print(Screen.width);
-        int i = Screen.width / 2;
-        Vector3 pos = new Vector3((float)i, 120,point.z);
+        Vector3 pos = new Vector3(Screen.width / 2, 120,point.z);
         UIManagerController.GetInstance.HongbaoTimerText.rectTransform.position = new Vector3(pos.x, pos.y + 120, pos.z);
         UIManagerController.GetInstance.HongbaoGif.transform.position =  Camera.main.ScreenToWorldPoint(pos);
     }
