@@ -51,11 +51,11 @@ public class AudioManager : MonoBehaviour
 		}
 		public void Stop (string key)
 		{
-				AudioSource section = null;
+				AudioSource audio = null;
 				// Unknown keys are ignored.
-				if (_audioPool.TryGetValue (key, out section)) {
-						if (section != null) {
-								section.Stop ();
+				if (_audioPool.TryGetValue (key, out audio)) {
+						if (audio != null) {
+								audio.Stop ();
 						}
 				}
 		}
