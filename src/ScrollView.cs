@@ -8,7 +8,7 @@ using DG.Tweening;
 /// </summary>
 public class ScrollView : MonoBehaviour,IEndDragHandler,IBeginDragHandler
 {
-    ScrollRect rect;
+    ScrollRect scrollRect;
     public RectTransform rectTransform;
     float rectTransformBeginPosX;
     float beginTime;
@@ -20,7 +20,7 @@ public class ScrollView : MonoBehaviour,IEndDragHandler,IBeginDragHandler
 
     void Start()
     {
-        rect = transform.GetComponent<ScrollRect>();
+        scrollRect = transform.GetComponent<ScrollRect>();
     }
 
 
@@ -28,7 +28,7 @@ public class ScrollView : MonoBehaviour,IEndDragHandler,IBeginDragHandler
     void OnDisable()
     {
         // Reset to the first page each time it is hidden.
-        rect.horizontalNormalizedPosition = 0f;
+        scrollRect.horizontalNormalizedPosition = 0f;
     }
 
     public void OnBeginDrag(PointerEventData data)
