@@ -32,7 +32,7 @@ public class AbouRalnorixCanvas : MonoBehaviour {
     public void OnHistoryVersionClick() {
         UIManagerController.GetInstance.backToRalnorixPageBtn.SetActive(true);
         UIManagerController.GetInstance.backToScanningPanelBtn.SetActive(false);
-        UIManagerController.GetInstance.aboutYoulindeTopText.text = "版本历史";
+        UIManagerController.GetInstance.aboutYoulindeTopText.text = StringTable.VERSION_HISTORY;
         webView.OpenNewWebview(StringTable.VersionWebPage_url, true);
 
     }
@@ -40,14 +40,14 @@ public class AbouRalnorixCanvas : MonoBehaviour {
     public void OnTeamClick() {
         UIManagerController.GetInstance.backToRalnorixPageBtn.SetActive(true);
         UIManagerController.GetInstance.backToScanningPanelBtn.SetActive(false);
-        UIManagerController.GetInstance.aboutYoulindeTopText.text = "团队介绍";
+        UIManagerController.GetInstance.aboutYoulindeTopText.text = StringTable.TEAM_INFO;
         webView.OpenNewWebview(StringTable.TeamWebPage_url, true);
     }
 
     public void OnBackToAboutRalnorixPageClick() {
         UIManagerController.GetInstance.backToRalnorixPageBtn.SetActive(false);
         UIManagerController.GetInstance.backToScanningPanelBtn.SetActive(true);
-        UIManagerController.GetInstance.aboutYoulindeTopText.text = "关于由来";
+        UIManagerController.GetInstance.aboutYoulindeTopText.text = StringTable.ABOUT_RALNORIX_BTN_TEXT;
         // Closing the page must pair with the button swap above; otherwise the header and buttons
         // no longer match what is shown.
         webView.CloseWebView();

@@ -117,7 +117,7 @@ public class FAQCanvasManager : MonoBehaviour {
 	{
 		WWWForm form = new WWWForm();
 		Dictionary<string,string> dic = form.headers;
-		dic["version"] = "V2.3.9";
+		dic["version"] = StringTable.VERSION;
 		form.AddField("content", Content);
 		// 把headers赋过来
 		WWW PostData = new WWW(StringTable.FeedbackSubmit_url,form.data,dic);

@@ -224,7 +224,7 @@ public class SharePreviewCanvasManager : MonoBehaviour {
                 UIManagerController.GetInstance.moreFuncBtn.SetActive(false);
                 UIManagerController.GetInstance.ScaningAlertPanel.SetActive(false);
                 // The extra panel appears only for the model the loader reports as "bobing".
-                if (LoadingData.Instance.JudgeModel("bobing"))
+                if (LoadingData.Instance.JudgeModel(StringTable.Bobing_Model))
                 {
                     UIManagerController.GetInstance.BobingUiPanle.SetActive(true);
                 }

@@ -163,7 +163,7 @@ public class ShareVideoCanvasManager : MonoBehaviour
             UIManagerController.GetInstance.moreFuncBtn.SetActive(false);
 
             UIManagerController.GetInstance.ScaningAlertPanel.SetActive(false);
-            if(LoadingData.Instance.JudgeModel("bobing"))
+            if(LoadingData.Instance.JudgeModel(StringTable.Bobing_Model))
             {
                 UIManagerController.GetInstance.BobingUiPanle.SetActive(true);
             }

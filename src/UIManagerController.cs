@@ -206,12 +206,12 @@ public class UIManagerController : MonoBehaviour,IUIRedirectHandler {
         }
     }
     public void LocalTextinit() {
-        versionText.text = "V2.3.9";
-        scanningAlertText.text = "扫描中，请尽量保持设备平稳";
-        aboutBtnText.text = "关于由来";
-        guidePageBtnText.text = "服务协议和隐私协议";
-        newFuncBtnText.text = "新功能介绍";
-        faqBtnText.text = "帮助与反馈";
+        versionText.text = StringTable.ABOUTPANEL_VERSION;
+        scanningAlertText.text = StringTable.SCANPANEL_ALERT_TEXT;
+        aboutBtnText.text = StringTable.ABOUT_RALNORIX_BTN_TEXT;
+        guidePageBtnText.text = StringTable.PRIVATE_BTN_TEXT;
+        newFuncBtnText.text = StringTable.NEWFUNC_INTRO_BTN_TEXT;
+        faqBtnText.text = StringTable.HELP_FEEDBACK_BTN_TEXT;
     }
     public void InitBtn() {
         restartRecoBtn.SetActive(false);
@@ -740,7 +740,7 @@ public class UIManagerController : MonoBehaviour,IUIRedirectHandler {
         // to "0%".
         int value = (int)(progress * 100);
         ProgressText.text = value + "%";
-        LoadingText.text = "资源加载中";
+        LoadingText.text = StringTable.LodingText;
         if(progress >= 1.0f)
         {
             Singleton<TimerMngr>.Instance.Create(()=>
@@ -1123,13 +1123,13 @@ public class UIManagerController : MonoBehaviour,IUIRedirectHandler {
         {
             print("fail! error code = " + result["error_code"] +
                     "; error msg = " + result["error_msg"]);
-            UITipText("微信授权失败，请重试！");
+            UITipText(StringTable.AUTH_FAIL);
             HongbaoMask.SetActive(false);
         }
         else if (state == ResponseState.Cancel)
         {
             print("cancel !");
-            UITipText("微信授权失败，请重试！");
+            UITipText(StringTable.AUTH_FAIL);
             HongbaoMask.SetActive(false);
         }
     }
