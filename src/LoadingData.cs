@@ -249,12 +249,12 @@ public class LoadingData : MonoBehaviour
         IslocalConfigureFileResource();
        string templeID = GetTemID(StringTable.jsonStr);
         SetVideoRatio(StringTable.jsonStr);
-        bool isverticla = GetisModelVertical(StringTable.jsonStr);
+        bool isVertical = GetisModelVertical(StringTable.jsonStr);
         StringTable.isRedpackActivity = BwechatRedPackActivity();
         // IsInstanced returns true only when the template changed and the old ImageTarget objects
         // were destroyed. A new template is then instantiated by MatchTemple.
         bool issuccess= IsInstanced(templeID);
-        SetShadow(isverticla, templeID);
+        SetShadow(isVertical, templeID);
         GetVideoSize();//获取视频的大小
 
       
@@ -604,15 +604,15 @@ public class LoadingData : MonoBehaviour
     public bool GetisModelVertical(string configuration_json)
     {
         JsonData Jsondata_Getimagelink2 = JsonMapper.ToObject(configuration_json);
-        JsonData Jsondata_Getimagelink4 = Jsondata_Getimagelink2["data"]["drawingModule"]["templateConfig"];
-        bool isHorizontal=false;
+        JsonData templateConfig = Jsondata_Getimagelink2["data"]["drawingModule"]["templateConfig"];
+        bool isVertical=false;
         // Only the last element of templateConfig decides the result. An empty array gives false.
-        for (int i = 0; i < Jsondata_Getimagelink4.Count; i++)
+        for (int i = 0; i < templateConfig.Count; i++)
         {
-          isHorizontal = (bool)Jsondata_Getimagelink4[i];
+          isVertical = (bool)templateConfig[i];
         }
-        StringTable.isModelVertical = isHorizontal;
-        return isHorizontal;
+        StringTable.isModelVertical = isVertical;
+        return isVertical;
     }
     /// <summary>
     /// 当前活动是否为微信红包活动
