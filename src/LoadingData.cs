@@ -502,16 +502,16 @@ public class LoadingData : MonoBehaviour
             // GetSensorJson also saves to disk. Later scans of the same sensor read the cached
             // file.
             print("server data :======>>" + StringTable.jsonStr);
-            JsonData Jsondata_Getimagelink = JsonMapper.ToObject(StringTable.jsonStr);
-            StringTable.ScanningProjectID = (string)Jsondata_Getimagelink["data"]["projectId"];
+            JsonData jsondata = JsonMapper.ToObject(StringTable.jsonStr);
+            StringTable.ScanningProjectID = (string)jsondata["data"]["projectId"];
         }
         //是本地
         else
         {
             //获取本地资源
             StringTable.jsonStr = GetlocaljsonData();
-            JsonData Jsondata_Getimagelink = JsonMapper.ToObject(StringTable.jsonStr);
-            StringTable.ScanningProjectID = (string)Jsondata_Getimagelink["data"]["projectId"];
+            JsonData jsondata = JsonMapper.ToObject(StringTable.jsonStr);
+            StringTable.ScanningProjectID = (string)jsondata["data"]["projectId"];
         }
         //扫描到一次、扫描项目id、扫描
         if (GameObject.FindGameObjectWithTag("ImageTarget") == null)
@@ -592,8 +592,8 @@ public class LoadingData : MonoBehaviour
     /// <returns></returns>
     public string GetTemID(string configuration_json)
     {
-        JsonData Jsondata_Getimagelink2 = JsonMapper.ToObject(configuration_json);
-        string TemID = (string)Jsondata_Getimagelink2["data"]["drawingModule"]["subjectTemplateId"];
+        JsonData jsondata = JsonMapper.ToObject(configuration_json);
+        string TemID = (string)jsondata["data"]["drawingModule"]["subjectTemplateId"];
         return TemID;
     }
     /// <summary>
@@ -603,8 +603,8 @@ public class LoadingData : MonoBehaviour
     /// <returns></returns>
     public bool GetisModelVertical(string configuration_json)
     {
-        JsonData Jsondata_Getimagelink2 = JsonMapper.ToObject(configuration_json);
-        JsonData templateConfig = Jsondata_Getimagelink2["data"]["drawingModule"]["templateConfig"];
+        JsonData jsondata = JsonMapper.ToObject(configuration_json);
+        JsonData templateConfig = jsondata["data"]["drawingModule"]["templateConfig"];
         bool isVertical=false;
         // Only the last element of templateConfig decides the result. An empty array gives false.
         for (int i = 0; i < templateConfig.Count; i++)
@@ -620,8 +620,8 @@ public class LoadingData : MonoBehaviour
     /// <returns></returns>
     public bool BwechatRedPackActivity()
     { 
-        JsonData Jsondata_Getimagelink2 = JsonMapper.ToObject(StringTable.jsonStr);
-        JsonData drawingUnits0 = Jsondata_Getimagelink2["data"]["drawingModule"]["drawingUnits"];
+        JsonData jsondata = JsonMapper.ToObject(StringTable.jsonStr);
+        JsonData drawingUnits0 = jsondata["data"]["drawingModule"]["drawingUnits"];
         for (int i = 0; i < drawingUnits0.Count; i++)
         {
             // A red-envelope activity is recognised by the Android package's URL file name. The
@@ -687,8 +687,8 @@ public class LoadingData : MonoBehaviour
         }
         print(www_txt.text);
         //创建JsonData 并且将配置文件的内容给JsonData赋值   
-        JsonData Jsondata_Getimagelink = JsonMapper.ToObject(www_txt.text);
-        JsonData drawingUnits = Jsondata_Getimagelink["data"]["drawingModule"]["drawingUnits"];//获取drawingUnits节点
+        JsonData jsondata = JsonMapper.ToObject(www_txt.text);
+        JsonData drawingUnits = jsondata["data"]["drawingModule"]["drawingUnits"];//获取drawingUnits节点
         for (int j = 0; j < drawingUnits.Count; j++)//drawingUnits节点下有4个对象 这里循环遍历，判断其中的drawingUnits2_list
         {
             if ("2_list" == (string)drawingUnits[j]["drawingComponentId"])//如果主题部件ID为2为按钮列表组件
@@ -775,8 +775,8 @@ public class LoadingData : MonoBehaviour
     /// </summary>
     void GetWebModelPath()
     {
-        JsonData Jsondata_Getimagelink2 = JsonMapper.ToObject(StringTable.jsonStr);
-        JsonData drawingUnits0 = Jsondata_Getimagelink2["data"]["drawingModule"]["drawingUnits"];
+        JsonData jsondata = JsonMapper.ToObject(StringTable.jsonStr);
+        JsonData drawingUnits0 = jsondata["data"]["drawingModule"]["drawingUnits"];
         StringTable.AssetType = string.Empty;
         StringTable.AssetBundleURL = null;
         for (int i = 0; i < drawingUnits0.Count; i++)
@@ -809,9 +809,9 @@ public class LoadingData : MonoBehaviour
     void GetGifUrl()
     {
 
-        JsonData Jsondata_Getimagelink2 = JsonMapper.ToObject(StringTable.jsonStr);
+        JsonData jsondata = JsonMapper.ToObject(StringTable.jsonStr);
         Debug.Log(StringTable.jsonStr);
-        JsonData drawingUnits0 = Jsondata_Getimagelink2["data"]["drawingModule"]["drawingUnits"];
+        JsonData drawingUnits0 = jsondata["data"]["drawingModule"]["drawingUnits"];
         StringTable.AssetType = string.Empty;
         bHaveGifBtn = false;
         for (int i = 0; i < drawingUnits0.Count; i++)
@@ -861,8 +861,8 @@ public class LoadingData : MonoBehaviour
         //如果是视频模板
         if ("1" == StringTable.hadBeenInstancedTemID || "2" == StringTable.hadBeenInstancedTemID)
         {
-            JsonData Jsondata_Getimagelink2 = JsonMapper.ToObject(StringTable.jsonStr);
-            JsonData drawingUnits0 = Jsondata_Getimagelink2["data"]["drawingModule"]["drawingUnits"];
+            JsonData jsondata = JsonMapper.ToObject(StringTable.jsonStr);
+            JsonData drawingUnits0 = jsondata["data"]["drawingModule"]["drawingUnits"];
             for (int i = 0; i < drawingUnits0.Count; i++)
             {
                 if ("0" == (string)drawingUnits0[i]["drawingComponentId"])
@@ -904,8 +904,8 @@ public class LoadingData : MonoBehaviour
     void GetWebResources()
     {
         print("开始下载网络资源");
-        JsonData Jsondata_Getimagelink2 = JsonMapper.ToObject(StringTable.jsonStr);
-        JsonData drawingUnits0 = Jsondata_Getimagelink2["data"]["drawingModule"]["drawingUnits"];
+        JsonData jsondata = JsonMapper.ToObject(StringTable.jsonStr);
+        JsonData drawingUnits0 = jsondata["data"]["drawingModule"]["drawingUnits"];
 
         for (int i = 0; i < drawingUnits0.Count; i++)
         {
