@@ -554,8 +554,8 @@ public class LoadingData : MonoBehaviour
             StreamReader sr = new StreamReader(response.GetResponseStream());
             string jsonStr = sr.ReadToEnd();
             byte[] bytes = System.Text.Encoding.Default.GetBytes(jsonStr);
-            string videoPath = ConfigureFilePath();
-            CreateFile(videoPath, bytes);
+            string configure_path = ConfigureFilePath();
+            CreateFile(configure_path, bytes);
             return jsonStr;
         }
     }
@@ -1160,12 +1160,12 @@ public class LoadingData : MonoBehaviour
 
                 CreateFile(filePath, contentBytes);
                 //用作视频的url
-                var video_Url = VideoPlayPath();
+                var videoPath = VideoPlayPath();
                 Debug.Log("将视频文件写到文件夹中,格式为sensorID_Video.mp4");
                 GameObject imagetarget = GameObject.FindGameObjectWithTag("ImageTarget");
                 if (imagetarget != null)
                 {
-                    imagetarget.GetComponentInChildren<VideoPlaybackBehaviour>().setVideo_Mpath(video_Url); //设置视频路径
+                    imagetarget.GetComponentInChildren<VideoPlaybackBehaviour>().setVideo_Mpath(videoPath); //设置视频路径
                 }
             }
             // The controller is re-enabled even on failure, because TemplateMatchAndDownload
@@ -1511,10 +1511,10 @@ public class LoadingData : MonoBehaviour
             {
                 ObjModelName = objURLs[i].Substring(objURLs[i].LastIndexOf('/') + 1);
             }
-            string fileExtand = objURLs[i].Substring(objURLs[i].LastIndexOf('/') + 1);
+            string fileName = objURLs[i].Substring(objURLs[i].LastIndexOf('/') + 1);
             // Each download's file name is the text after the last '/' of its URL. A name that
             // would escape this sensor's folder is skipped and never downloaded.
-            if (!IsInsideFolder(Application.persistentDataPath + "/FileCache/" + sensorID + "/" + fileExtand, Application.persistentDataPath + "/FileCache/" + sensorID))
+            if (!IsInsideFolder(Application.persistentDataPath + "/FileCache/" + sensorID + "/" + fileName, Application.persistentDataPath + "/FileCache/" + sensorID))
             {
                 Debug.LogError("服务器返回资源路径错误: " + objURLs[i]);
                 continue;
@@ -1537,7 +1537,7 @@ public class LoadingData : MonoBehaviour
                 }
                 continue;
             }
-            string objFilePath = Application.persistentDataPath + "/FileCache/" + sensorID + "/" + fileExtand;
+            string objFilePath = Application.persistentDataPath + "/FileCache/" + sensorID + "/" + fileName;
             byte[] contentBytes = www.bytes;
             CreateFile(objFilePath, contentBytes);//obj模型文件的下载
         }
