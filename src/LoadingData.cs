@@ -353,7 +353,7 @@ public class LoadingData : MonoBehaviour
                 if (imageTarget != null)
                 {
                     imageTarget.GetComponentInChildren<VideoPlaybackBehaviour>().setVideo_Mpath(assetPath);
-                    StartCoroutine(waitoneframe());
+                    StartCoroutine(PlayVideoAfterOneSecond());
                     StartCoroutine(LoadingLocadResoures());
                 }
             }
@@ -1171,7 +1171,7 @@ public class LoadingData : MonoBehaviour
             // The controller is re-enabled even on failure, because TemplateMatchAndDownload
             // turned it off before starting the download.
             GameObject.Find("ARCamera").GetComponent<VideoPlaybackController>().enabled = true; //开启视频脚本
-            StartCoroutine(waitoneframe()); //视频同步后播放视频
+            StartCoroutine(PlayVideoAfterOneSecond()); //视频同步后播放视频
             UIManagerController.GetInstance.loadingPanel.SetActive(false); //关闭下载界面的canvas
             requesting = false;
         }
@@ -1230,7 +1230,7 @@ public class LoadingData : MonoBehaviour
     /// 加载视频等待一秒后播放协程
     /// </summary>
     /// <returns></returns>
-    IEnumerator waitoneframe()
+    IEnumerator PlayVideoAfterOneSecond()
     {
         // Waits one second, not one frame.
         yield return new WaitForSeconds(1);//等待一秒
