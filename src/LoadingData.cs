@@ -253,13 +253,13 @@ public class LoadingData : MonoBehaviour
         StringTable.isRedpackActivity = BwechatRedPackActivity();
         // IsInstanced returns true only when the template changed and the old ImageTarget objects
         // were destroyed. A new template is then instantiated by MatchTemple.
-        bool issuccess= IsInstanced(templeID);
+        bool isNewTemplate= IsInstanced(templeID);
         SetShadow(isVertical, templeID);
         GetVideoSize();//获取视频的大小
 
       
         //如果是已经实例化出来的模板还可以接着用，就跟details for device和找到ARbook的功能完全一样的情况，直接匹配播放视频或者加载模型  
-        if (issuccess)
+        if (isNewTemplate)
         {
         MatchTemple(templeID);//匹配模块   
         }
@@ -385,7 +385,7 @@ public class LoadingData : MonoBehaviour
        }
 
         //判断是否是相同的模板
-        bool issuccess = false;
+        bool isNewTemplate = false;
         // The same template ID as last time keeps the existing instance and only re-runs
         // recognition.
         if (StringTable.hadBeenInstancedTemID == NewTemID && StringTable.hadBeenInstancedTemID != null)
@@ -398,17 +398,17 @@ public class LoadingData : MonoBehaviour
             StringTable.hadBeenInstancedTemID = NewTemID;
             GameObject[] ob = GameObject.FindGameObjectsWithTag("ImageTarget");
             // FindGameObjectsWithTag returns an empty array rather than null when nothing matches,
-            // so issuccess becomes true whenever the template ID changed.
+            // so isNewTemplate becomes true whenever the template ID changed.
             if (ob != null)
             {
                 foreach (GameObject item in ob)
                 {
                     Destroy(item);
                 }
-                issuccess = true;
+                isNewTemplate = true;
             }
         }
-        return issuccess;
+        return isNewTemplate;
     }
 
     /// <summary>
