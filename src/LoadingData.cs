@@ -1021,11 +1021,11 @@ public class LoadingData : MonoBehaviour
         }
     }
 
-    IEnumerator DownloadImageButton(int buttoncount, string ImageButtonUrl, string ImageButtonLink)
+    IEnumerator DownloadImageButton(int buttonIndex, string ImageButtonUrl, string ImageButtonLink)
     {
         // The link is stored before the image download, so it is set even when the image fails.
         // Indexes above 5 are logged and ignored.
-        switch (buttoncount)//判断按钮的超链接
+        switch (buttonIndex)//判断按钮的超链接
         {
             case 0:
                 StringTable.ImageButtonLink_0 = ImageButtonLink;
@@ -1060,7 +1060,7 @@ public class LoadingData : MonoBehaviour
 
 
         byte[] contentBytes = www.bytes;
-        string filePath = ImageFilePath(buttoncount); //本地文件地址
+        string filePath = ImageFilePath(buttonIndex); //本地文件地址
 
         CreateFile(filePath, contentBytes); //以二进制的方式写到文件夹中 将图片写到指定的路径文件夹下
         GameObject imagetarget = GameObject.FindGameObjectWithTag("ImageTarget");
@@ -1070,18 +1070,18 @@ public class LoadingData : MonoBehaviour
             yield break;
         }
         // Expects the template prefab to have children link/others/button0 to button5.
-        Transform Transform_button = imagetarget.transform.Find("link/others/button" + buttoncount.ToString());
+        Transform Transform_button = imagetarget.transform.Find("link/others/button" + buttonIndex.ToString());
         Transform_button.gameObject.SetActive(true);//激活按钮的按键
 
         Transform_button.GetChild(0).GetComponent<Renderer>().material.mainTexture = www.texture;//给按钮贴上图片
 
     }
 
-    IEnumerator DownloadGifButton(int buttoncount, string ImageButtonUrl, string ImageButtonLink)
+    IEnumerator DownloadGifButton(int buttonIndex, string ImageButtonUrl, string ImageButtonLink)
     {
         // Gif buttons have link slots 0 to 4, and the sprite is assigned only for indexes below 5,
         // matching listImages.
-        switch (buttoncount)//判断按钮的超链接
+        switch (buttonIndex)//判断按钮的超链接
         {
             case 0:
                 StringTable.GifButtonLink_0 = ImageButtonLink;
@@ -1121,16 +1121,16 @@ public class LoadingData : MonoBehaviour
 
 
             byte[] contentBytes = www.bytes;
-            string filePath = GifBtnFilePath(buttoncount); //本地文件地址
+            string filePath = GifBtnFilePath(buttonIndex); //本地文件地址
             print(filePath);
             CreateFile(filePath, contentBytes); //以二进制的方式写到文件夹中
 
             GifLinkBtnPanel gifLinkBtnPanel = UIManagerController.GetInstance.GifButtonPanel.GetComponent<GifLinkBtnPanel>();
-            if (buttoncount < 5)
+            if (buttonIndex < 5)
             {
                 Sprite spr = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.zero);
-                gifLinkBtnPanel.listImages[buttoncount].sprite = spr;
-                gifLinkBtnPanel.listImages[buttoncount].gameObject.SetActive(true);
+                gifLinkBtnPanel.listImages[buttonIndex].sprite = spr;
+                gifLinkBtnPanel.listImages[buttonIndex].gameObject.SetActive(true);
             }
         }
     }
