@@ -461,7 +461,7 @@ public class LoadingData : MonoBehaviour
             if (NeedToInstanceModel == "videoModel_withoutbutton" || NeedToInstanceModel == "videoModel_button" || NeedToInstanceModel == "videoModel_button_vertical")
             {
                 GameObject obj = Resources.Load(NeedToInstanceModel) as GameObject;
-                GameObject go = Instantiate(obj) as GameObject;
+                GameObject go = Instantiate(obj);
                 go.tag = "ImageTarget";
                 go.transform.SetParent(this.transform, false);
 
@@ -881,8 +881,8 @@ public class LoadingData : MonoBehaviour
                             // 0.5625 and portraitAspect about 1.78. A zero width or height divides
                             // by zero here.
                             StringTable.video_scale.isHorizontal = video_width > video_hight ? true : video_width == video_hight ? true : false;
-                            StringTable.video_scale.aspect = (float)video_hight / (float)video_width;
-                            StringTable.video_scale.portraitAspect = (float)video_width / (float)video_hight;
+                            StringTable.video_scale.aspect = (float)video_hight / video_width;
+                            StringTable.video_scale.portraitAspect = (float)video_width / video_hight;
                         }
                     }
                 }
@@ -1310,7 +1310,7 @@ public class LoadingData : MonoBehaviour
         }
 
         //实例化模型
-        GameObject myInstanceObj = Instantiate(model) as GameObject;
+        GameObject myInstanceObj = Instantiate(model);
         myInstanceObj.tag = "ImageTarget";
         myInstanceObj.transform.SetParent(this.transform, false);
 
@@ -1478,7 +1478,7 @@ public class LoadingData : MonoBehaviour
         if (System.IO.File.Exists(modelpath))
         {
             UnityEngine.Object prefab = Resources.Load("ObjModelTemp", typeof(GameObject));
-            GameObject objModel = (GameObject)Instantiate(prefab) as GameObject;
+            GameObject objModel = (GameObject)Instantiate(prefab);
             if (objModel != null)
             {
                 Debug.Log(modelpath);
@@ -1545,7 +1545,7 @@ public class LoadingData : MonoBehaviour
         //最后一个文件下载完写入文件后 将模型加载出来 
         //实例化
         UnityEngine.Object prefab = Resources.Load("ObjModelTemp");
-        GameObject objModel = (GameObject)Instantiate(prefab) as GameObject;
+        GameObject objModel = (GameObject)Instantiate(prefab);
         if (objModel != null)
         {
             Debug.Log(ObjModelFilePath());
