@@ -174,8 +174,7 @@ public class LoadingData : MonoBehaviour
     /// <returns></returns>
     string ObjModelFilePath()
     {
-        string objAssetsPath = ObjModelName;
-        return Application.persistentDataPath + "/FileCache/" + sensorID + "/" + objAssetsPath;
+        return Application.persistentDataPath + "/FileCache/" + sensorID + "/" + ObjModelName;
     }
 
     /// <summary>
@@ -593,8 +592,7 @@ public class LoadingData : MonoBehaviour
     public string GetTemID(string configuration_json)
     {
         JsonData jsondata = JsonMapper.ToObject(configuration_json);
-        string TemID = (string)jsondata["data"]["drawingModule"]["subjectTemplateId"];
-        return TemID;
+        return (string)jsondata["data"]["drawingModule"]["subjectTemplateId"];
     }
     /// <summary>
     /// 获取模型的摆放方向
