@@ -55,11 +55,11 @@ public class SimpleCloudHandler : MonoBehaviour, ICloudRecoEventHandler
         {
             // Waits one frame, so recognition is turned off after OnInitialized has returned
             // rather than inside it.
-            StartCoroutine(StopCloudReco1());
+            StartCoroutine(StopCloudRecoInGuide());
         }
     }
 
-    private IEnumerator StopCloudReco1()
+    private IEnumerator StopCloudRecoInGuide()
     {
         yield return null;
         mCloudRecoBehaviour.CloudRecoEnabled = false;
@@ -128,12 +128,12 @@ public class SimpleCloudHandler : MonoBehaviour, ICloudRecoEventHandler
 
         // Runs for both states. While scanning it restarts the 20-second hint countdown; otherwise
         // it hides the help button.
-        isShowHelpButton();
+        UpdateHelpButton();
             
 
     }
 
-    private void isShowHelpButton() {
+    private void UpdateHelpButton() {
         if (StringTable.isScanning)
         {
 
