@@ -199,8 +199,7 @@ public class SimpleCloudHandler : MonoBehaviour, ICloudRecoEventHandler
         {
             ObjectTracker tracker = TrackerManager.Instance.GetTracker<ObjectTracker>();
             // Enable the new result with the same ImageTargetBehaviour: 
-            ImageTargetBehaviour imageTargetBehaviour =
-                (ImageTargetBehaviour)tracker.TargetFinder.EnableTracking(
+            tracker.TargetFinder.EnableTracking(
                     targetSearchResult, ImageTargetTemplate.gameObject);
         }
 
