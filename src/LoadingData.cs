@@ -353,7 +353,7 @@ public class LoadingData : MonoBehaviour
                 {
                     imageTarget.GetComponentInChildren<VideoPlaybackBehaviour>().setVideo_Mpath(assetPath);
                     StartCoroutine(PlayVideoAfterOneSecond());
-                    StartCoroutine(LoadingLocadResoures());
+                    StartCoroutine(LoadingLocalResources());
                 }
             }
             else
@@ -670,7 +670,7 @@ public class LoadingData : MonoBehaviour
     #endregion
 
     #region 加载本地资源
-    IEnumerator LoadingLocadResoures()
+    IEnumerator LoadingLocalResources()
     {
         // Reads the cached configuration to restore the button images and links. If reading fails,
         // the cache is cleared.
@@ -871,16 +871,16 @@ public class LoadingData : MonoBehaviour
                         if ("VIDEO" == (string)drawingUnits1[j]["resourceType"])
                         {
                             int video_width = drawingUnits1[j]["serviceProps"]["width"].ToString().ToInt();
-                            int video_hight = drawingUnits1[j]["serviceProps"]["height"].ToString().ToInt();
+                            int video_height = drawingUnits1[j]["serviceProps"]["height"].ToString().ToInt();
                             StringTable.video_scale.width = video_width;
-                            StringTable.video_scale.height = video_hight;
+                            StringTable.video_scale.height = video_height;
                             // Square videos count as horizontal. aspect is height/width and
                             // portraitAspect is its inverse. For example, 1920x1080 gives aspect
                             // 0.5625 and portraitAspect about 1.78. A zero width or height divides
                             // by zero here.
-                            StringTable.video_scale.isHorizontal = video_width > video_hight ? true : video_width == video_hight ? true : false;
-                            StringTable.video_scale.aspect = (float)video_hight / video_width;
-                            StringTable.video_scale.portraitAspect = (float)video_width / video_hight;
+                            StringTable.video_scale.isHorizontal = video_width > video_height ? true : video_width == video_height ? true : false;
+                            StringTable.video_scale.aspect = (float)video_height / video_width;
+                            StringTable.video_scale.portraitAspect = (float)video_width / video_height;
                         }
                     }
                 }
@@ -1190,7 +1190,7 @@ public class LoadingData : MonoBehaviour
             ShowLogo(www.texture);
         }
     }
-    private void ShowLogo(Texture2D textute)
+    private void ShowLogo(Texture2D texture)
     {
         GameObject go = GameObject.FindGameObjectWithTag("ImageTarget");
         if (go != null)
@@ -1200,7 +1200,7 @@ public class LoadingData : MonoBehaviour
             {
                 Transform Cylinder = heado.transform.FindChild("Cylinder001");
                 if (Cylinder != null)
-                    Cylinder.GetComponent<Renderer>().material.mainTexture = textute;
+                    Cylinder.GetComponent<Renderer>().material.mainTexture = texture;
             }
         }
     }
