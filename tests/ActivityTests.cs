@@ -3,7 +3,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Jobs 12 (dice lottery, the "bobing" model) and 17 (red envelope, the "hongbao_" model) on tests/data/activity.
+// The dice lottery (the "bobing" model) and the red envelope (the "hongbao_" model) on tests/data/activity.
 public class ActivityTests
 {
     // A first launch: agreement, the new-user guide closed, recognition on again through the more-functions panel.

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Jobs 13, 14 and 19: photo and video capture with sharing, and the usage statistics, on model content.
+// Photo and video capture with sharing, and the usage statistics, on model content.
 public class CaptureTests
 {
     // On the capture content, or on a copy of it where the video upload's answer is replaced.

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Scanning and the content of a cloud target (jobs 6 to 10 and 18), on tests/data/content.
+// Scanning and the content of a cloud target, on tests/data/content.
 public class ContentTests
 {
     static App Run(string commands, string data = null)

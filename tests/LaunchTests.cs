@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Xunit;
 
-// Jobs 1 to 4 through the start: permission, first-launch agreement, network and version check, page navigation.
+// The launch through the start: permission, first-launch agreement, network and version check, page navigation.
 // Content: launch/new (a newer "android" version and three server messages), launch/same (the app's version, no
 // messages, two pages), launch/v2.10.0, launch/v2.3.10 and launch/v2.3.8 (those versions), launch itself (no
 // version reply: 404).

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Jobs 5, 15 and 16: the more-functions panel, help and feedback, about and new-function pages.
+// The more-functions panel, help and feedback, about and new-function pages.
 public class PagesTests
 {
     const string Launch = "permission success\nframes 30\n";

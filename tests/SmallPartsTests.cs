@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Xunit;
 
-// Issue 9's small parts on tests/data/content: the GIF link panel and SetRenderQueue.
+// The GIF link panel and SetRenderQueue, on tests/data/content.
 public class SmallPartsTests
 {
     static App Run(string commands)
