@@ -1,4 +1,4 @@
-// The start's commands for the guide, the butterfly and the small parts: the device's version file and screen,
+// The start's commands for the guide and the butterfly: the device's version file and screen,
 // a finger drag on a UI object, and a look at a component's member.
 using System;
 using System.IO;
