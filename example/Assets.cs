@@ -59,7 +59,7 @@ namespace Start
 
                 GameObject zenrazo = Model("zenrazo");
                 GameObject anim = Go("Zenrazo_anim", zenrazo);
-                Animation a = Anim(anim, Clip("onebank_start", 2f), Clip("chanyong_float_loop", 2f, WrapMode.Loop),
+                Anim(anim, Clip("onebank_start", 2f), Clip("chanyong_float_loop", 2f, WrapMode.Loop),
                     Clip("onebank_touch", 1.5f), Clip("butterfly_loopfly", 2f, WrapMode.Loop));
                 Mesh("chanyong", anim, true);
                 Go("button", anim);
