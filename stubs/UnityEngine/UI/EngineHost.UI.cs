@@ -19,7 +19,7 @@ namespace UnityEngine
             PointerEventData data = new PointerEventData(EventSystem.current);
             data.position = data.pressPosition = new Vector2(Screen.width / 2f, Screen.height / 2f);
             ExecuteEvents.Execute(target, data, ExecuteEvents.beginDragHandler);
-            int steps = Mathf.Max(1, Mathf.RoundToInt(seconds / 0.02f));
+            int steps = Mathf.Max(1, Mathf.RoundToInt(seconds / Time.fixedDeltaTime));
             for (int i = 0; i < steps; i++)
             {
                 data.delta = new Vector2(dx / steps, dy / steps);
