@@ -65,7 +65,7 @@ namespace DG.Tweening
                 case DOTweenAnimationType.Move:
                     var rt = tr as RectTransform;
                     t = rt != null
-                        ? (Tweener)new TweenerCore<Vector2>(rt, () => rt.anchoredPosition, v => rt.anchoredPosition = v, endValueV3, duration, Vector2.LerpUnclamped)
+                        ? new TweenerCore<Vector2>(rt, () => rt.anchoredPosition, v => rt.anchoredPosition = v, endValueV3, duration, Vector2.LerpUnclamped)
                         : new TweenerCore<Vector3>(tr, () => tr.position, v => tr.position = v, endValueV3, duration, Vector3.LerpUnclamped);
                     break;
                 case DOTweenAnimationType.LocalMove: t = tr.DOLocalMove(endValueV3, duration); break;
