@@ -63,7 +63,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
         public Coroutine StartCoroutine(string methodName, object value)
         {
-            var routine = Messages.Invoke(this, methodName, value, out bool found) as IEnumerator;
+            var routine = Messages.Invoke(this, methodName, value, out _) as IEnumerator;
             Coroutine co = routine == null ? null : StartCoroutine(routine);
             if (co != null) co.methodName = methodName;
             return co;

@@ -65,7 +65,7 @@ namespace UnityEngine
         }
         public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity)
         {
-            return Raycast(ray, out RaycastHit hit, maxDistance);
+            return Raycast(ray, out _, maxDistance);
         }
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity)
         {

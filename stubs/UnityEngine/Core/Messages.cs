@@ -51,7 +51,7 @@ namespace UnityEngine
 
         public static void Call(Component c, string name)
         {
-            object r = Invoke(c, name, null, out bool found);
+            object r = Invoke(c, name, null, out _);
             if (r is IEnumerator e && c is MonoBehaviour mb) mb.StartCoroutine(e);
         }
     }

@@ -114,8 +114,7 @@ namespace UnityEngine
         {
             get
             {
-                object mark;
-                if (!owning.TryGetValue(this, out mark))
+                if (!owning.TryGetValue(this, out _))
                 {
                     for (int i = 0; i < shared.Length; i++)
                     {
