@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 /// <summary>
@@ -62,8 +63,7 @@ public sealed class App
     /// <summary>The output of the n-th run of a command, up to the next command.</summary>
     public string Step(string command, int n = 0)
     {
-        return System.Linq.Enumerable.ElementAt(System.Linq.Enumerable.Where(
-            Output.Split(new[] { "\n> " }, StringSplitOptions.None), s => s.StartsWith(command + "\n")), n);
+        return Output.Split(new[] { "\n> " }, StringSplitOptions.None).Where(s => s.StartsWith(command + "\n")).ElementAt(n);
     }
 
     /// <summary>The output after the echo of the given command (its last occurrence when several).</summary>

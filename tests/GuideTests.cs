@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Xunit;
 
 public class GuideTests
@@ -59,7 +60,7 @@ public class GuideTests
             + "press guid/BackBtn\n" + pos + "screen 1080 1920\npress scanning/moreFuncBtn\npress WelcomeBtn\n" + padding);
         Assert.Contains("padding.left = 60\n> uidrag", app.Output);
         string[] xs = app.Output.Split(new[] { "localPosition.x = " }, System.StringSplitOptions.None);
-        Assert.Equal(new[] { "-1080", "-2160", "-2160", "-3240", "-2160", "0" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Skip(xs, 1), x => x.Split('\n')[0])));
+        Assert.Equal(new[] { "-1080", "-2160", "-2160", "-3240", "-2160", "0" }, xs.Skip(1).Select(x => x.Split('\n')[0]).ToArray());
         Assert.Contains("padding.left = 0", app.After("screen 1080 1920"));
     }
 
@@ -138,8 +139,8 @@ public class GuideTests
         const string y = "get scanning/scaningStrip RectTransform.localPosition.y\n";
         App app = App.Run("guide", Launch + y + "wait 1\n" + y + "wait 1.5\n" + y + "localsee LocalTarget\nframes 2\nplaying LocalTarget/ant\n"
             + "tap LocalTarget/ant\nplaying LocalTarget/ant\nwait 1.6\nplaying LocalTarget/ant\nback\nstate\nwait 2.1\nshow TipsQuitText\nback\nwait 1\nback");
-        float[] ys = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Skip(
-            app.Output.Split(new[] { "localPosition.y = " }, System.StringSplitOptions.None), 1), v => float.Parse(v.Split('\n')[0], System.Globalization.CultureInfo.InvariantCulture)));
+        float[] ys = app.Output.Split(new[] { "localPosition.y = " }, System.StringSplitOptions.None).Skip(1)
+            .Select(v => float.Parse(v.Split('\n')[0], System.Globalization.CultureInfo.InvariantCulture)).ToArray();
         Assert.InRange(ys[0], 500f, 667f);
         Assert.Equal(ys[0] - 667f, ys[1], 1);            // 1334 down in 2 s
         Assert.Equal(ys[1] - 1000.5f + 1334f, ys[2], 1); // then from 667 again
