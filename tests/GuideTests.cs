@@ -186,8 +186,7 @@ public class GuideTests
         PostEffectBase supported = go.AddComponent<PostEffectBase>(), missing = go.AddComponent<PostEffectBase>(), unsupported = go.AddComponent<PostEffectBase>();
         supported.shader = UnityEngine.Shader.Find("Unlit/Texture");
         missing.shader = UnityEngine.Shader.Find("Hidden/NotInBuild");
-        unsupported.shader = (UnityEngine.Shader)typeof(UnityEngine.Shader).GetMethod("Register", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
-            .Invoke(null, new object[] { "Hidden/NoGpu", false });
+        unsupported.shader = UnityEngine.EngineHost.RegisterShader("Hidden/NoGpu", false);
         Assert.Equal(supported.shader, supported._Material.shader);
         Assert.Null(missing._Material);
         Assert.Null(unsupported._Material);
