@@ -1608,11 +1608,11 @@ public class LoadingData : MonoBehaviour
         // Zenrazo_anim/chanyong to exist.
         switch (name)
         {
-            case "bobing":
+            case StringTable.Bobing_Model:
                 UIManagerController.GetInstance.BobingUiPanle.SetActive(true);
                 UIManagerController.GetInstance.OnInitBobingUI();
                 break;
-            case "antmodel":
+            case StringTable.Antmodel_Model:
                 DepthMask.SetActive(true);
                 break;
             case "zenrazo":
