@@ -5,7 +5,7 @@ public class WebLinkManager : MonoBehaviour
 {
     public UniWebView FeedbackView;
 
-    private WebView FAQView;
+    private WebView webView;
 
     private string url;
 
@@ -17,19 +17,19 @@ public class WebLinkManager : MonoBehaviour
 		if (FeedbackView == null)
 			FeedbackView = gameObject.AddComponent<UniWebView>();
          
-        if (FAQView == null)
-            FAQView = new WebView(FeedbackView);
+        if (webView == null)
+            webView = new WebView(FeedbackView);
     }
 
 	IEnumerator CloseWeb() {
         yield return new WaitForSeconds(1);
-        FAQView.CloseWebView();
+        webView.CloseWebView();
 	}
 
     public void OpenWebLink(string url) {
         this.url = url;
         pausedVideo = false;
-        FAQView.OpenNewWebview(url,false);
+        webView.OpenNewWebview(url,false);
         if("004"==StringTable.hadBeenInstancedTemID){
             return ;
         }else{
@@ -50,7 +50,7 @@ public class WebLinkManager : MonoBehaviour
     }
 
      public void  OnBackToScanningCanvasClick () {
-         FAQView.CloseWebView ();
+         webView.CloseWebView ();
          this.gameObject.SetActive(false);
          if("004"==StringTable.hadBeenInstancedTemID){
              UIManagerController.GetInstance.RestartToWebViewBack();
