@@ -17,7 +17,7 @@ public struct BoBingLottery
     public string PrizeType;
     public string msg;
     public string PrizeName;
-    public string lottrtytResultID;
+    public string lotteryResultID;
     public string awareName;
     public string BoBingNum;
     public string UserPhoneNum;

@@ -263,7 +263,7 @@ public class BobingUIManager : MonoBehaviour
 		Lotinfo.PrizeType= (string)jd["data"]["code"];		
 		Lotinfo.msg= (string)jd["data"]["msg"];		
 		Lotinfo.PrizeName= (string)jd["data"]["prizeName"];		
-		Lotinfo.lottrtytResultID= (string)jd["data"]["lotteryResultId"];	
+		Lotinfo.lotteryResultID= (string)jd["data"]["lotteryResultId"];	
 		Lotinfo.awareName= (string)jd["data"]["awareName"];
 		Lotinfo.BoBingNum = (string)jd["data"]["point"];
 		for (int i = 0; i < Lotinfo.BoBingNum.Length; i++) 
@@ -344,7 +344,7 @@ public class BobingUIManager : MonoBehaviour
 			InvokeHideVerTip();
 			return;
 		}
-		string info = LoadingData.Instance.GetActivityInfo("beforeCheck/" + Lotinfo.lottrtytResultID.ToString() + "/" + Lotinfo.UserPhoneNum.ToString());
+		string info = LoadingData.Instance.GetActivityInfo("beforeCheck/" + Lotinfo.lotteryResultID.ToString() + "/" + Lotinfo.UserPhoneNum.ToString());
 		JsonData jd = JsonMapper.ToObject(info);
 		string status = (string)jd["status"];
 		if(status!="success")
@@ -463,7 +463,7 @@ public class BobingUIManager : MonoBehaviour
 		}
 		
 		//判断是否服务器验证通过
-		string info = LoadingData.Instance.GetActivityInfo("verifycode/" + phoneType.ToString () + "/" + Lotinfo.UserPhoneNum.ToString () + "/" + sentContend.text.ToString()+"/"+Lotinfo.lottrtytResultID);
+		string info = LoadingData.Instance.GetActivityInfo("verifycode/" + phoneType.ToString () + "/" + Lotinfo.UserPhoneNum.ToString () + "/" + sentContend.text.ToString()+"/"+Lotinfo.lotteryResultID);
 		
 		JsonData jd = JsonMapper.ToObject(info);
 		string status = (string)jd["status"];
@@ -486,7 +486,7 @@ public class BobingUIManager : MonoBehaviour
 		OnCloseCurPanel();
 		curGameObject = QRcodeObj;
 		QRTitle.text="恭喜你获得" + Lotinfo.PrizeName.ToString();
-		string url="http://mobile.prizeticket.example/h5/activity-mid-ticket.html?lotteryResultId=" + Lotinfo.lottrtytResultID;
+		string url="http://mobile.prizeticket.example/h5/activity-mid-ticket.html?lotteryResultId=" + Lotinfo.lotteryResultID;
 		GenerateQRCode GQC=QRTexture.GetComponent<GenerateQRCode>();
 		GQC.OnInit(url);
 		QRScene.SetActive(true);
